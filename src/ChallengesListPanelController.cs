@@ -1,0 +1,98 @@
+using UnityEngine;
+using UnityEngine.UI.Extensions;
+
+public class ChallengesListPanelController : MonoBehaviour 
+{
+    public GameObject scrollSnap;
+    public Transform scrollSnapContent;
+
+    public GameObject sampleListItem;
+
+    private int nextLevelIndex;
+
+    void Awake()
+    {
+        PopulateList();
+    }
+
+    void Start()
+    {
+        Singleton<UIManager>.Instance.ShowCoinStat();
+        Singleton<GameManager>.Instance.HideAdmobBannerAd();
+
+        // Init scrollSnap starting index
+        scrollSnap.GetComponent<HorizontalScrollSnap>().StartingScreen = Singleton<GameManager>.Instance.playingLevelIndex;
+    }
+
+    void OnDisable()
+    {
+    }
+
+    public void OnItemChanged(int itemIndex)
+    {
+        // focus the current item, unfocus the others
+        for (int i = 0; i < scrollSnapContent.transform.childCount; ++i)
+        {
+            var child = scrollSnapContent.transform.GetChild(i);
+
+            var listItem = child.GetComponent<ChallengeListItem>();
+
+            if (itemIndex == i)
+            {
+                listItem.OnFocus();
+            }
+            else
+            {
+                listItem.OnLostFocus();
+            }
+        }
+    }
+
+    public void OnItemChangedEnd(int itemIndex)
+    {
+    }
+
+    private void PopulateList()
+    {
+        // Playd levels
+        SokobanLevels collection = Singleton<GameManager>.Instance.playedLevelsCollection;
+
+        int totalNumChallenges;
+
+        if (PlayerPrefs.HasKey(Constants.PrefKeyNumTotalChallenges))
+        {
+            totalNumChallenges = PlayerPrefs.GetInt(Constants.PrefKeyNumTotalChallenges);
+        }
+        else
+        {
+            totalNumChallenges = PuzzleLoader.GetAllLevelsCollection().levels.Length;
+        }
+
+        // total num of challenges
+        var totalNum = collection.levels.Length;
+
+        for (int i = 0; i < totalNum; ++i)
+        {
+            var listItemObj = Instantiate(sampleListItem);
+            listItemObj.transform.SetParent(scrollSnapContent.transform);
+
+            var listItem = listItemObj.GetComponent<ChallengeListItem>();
+            listItem.transform.localScale = new Vector3(1, 1, 1);
+
+            listItem.idText.text = string.Format("# {0}/{1}", i + 1, totalNumChallenges);
+            listItem.levelIndex = i;
+        }
+
+        // Update nextLevelIndex to be displayed on ItemChanged event
+        nextLevelIndex = Singleton<GameManager>.Instance.playingLevelIndex;
+    }
+
+    public void OnButtonClose()
+    {
+        Singleton<UIManager>.Instance.CloseChallengesList();
+
+        Singleton<GameManager>.Instance.ShowAdmobBannerAd();
+
+        Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.buttonClickSound);
+    }
+}

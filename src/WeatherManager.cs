@@ -1,0 +1,54 @@
+using UnityEngine;
+
+public class WeatherManager : Singleton<WeatherManager> {
+    public GameObject snowParticlePrefab;
+    public GameObject rainParticlePrefab;
+
+	protected WeatherManager () {}
+
+    public bool StartRainyWeather(float chanceOfRain) {
+        StopWeather();
+
+        var randomChance = UnityEngine.Random.Range(0f, 1f);
+        if (randomChance < chanceOfRain) {
+            var rainObj = Instantiate(rainParticlePrefab);
+            rainObj.transform.SetParent(UIManager.Instance.weatherCanvas.transform);
+            rainObj.transform.localScale = new Vector3(1, 1, 1);
+            rainObj.transform.localPosition = rainParticlePrefab.transform.position;
+            rainObj.name = rainParticlePrefab.name;
+            return true;
+        }
+        return false;
+    }
+
+    public bool StartSnowyWeather(float chanceOfSnow) {
+        StopWeather();
+        
+        var randomChance = UnityEngine.Random.Range(0f, 1f);
+        if (randomChance < chanceOfSnow) {
+            var snowObj = Instantiate(snowParticlePrefab);
+            snowObj.transform.SetParent(UIManager.Instance.weatherCanvas.transform);
+            snowObj.transform.localScale = new Vector3(1, 1, 1);
+            snowObj.transform.localPosition = snowParticlePrefab.transform.position;
+            snowObj.name = snowParticlePrefab.name;
+            return true;
+        }
+        return false;
+    }
+
+    public void StopWeather() {
+        GameObject snowObject = GameObject.Find(snowParticlePrefab.name);
+        if (snowObject != null) {
+            Destroy(snowObject);
+            snowObject = null;
+        }
+
+        GameObject rainObject = GameObject.Find(rainParticlePrefab.name);
+        if (rainObject != null) {
+            Destroy(rainObject);
+            rainObject = null;
+        }
+        SoundManager.Instance.StopBackgroundMusic ();
+    }
+
+}
