@@ -3,7 +3,7 @@ using System.Collections;
 using DG.Tweening;
 
 public class Character : MonoBehaviour {
-    public enum State { IDLE = -1, MOVING = 0, FINISHED_MOVING = 1, DEAD = 2 };
+    public enum State { NONE = -2, IDLE = -1, MOVING = 0, FINISHED_MOVING = 1, DEAD = 2 };
     public enum Direction { UNDEFINED = -1, UP, RIGHT, DOWN, LEFT };
 
     public Vector2 startCell;

@@ -198,7 +198,7 @@ public class SokobanMapManager : MapManager
                     continue;
                 }
 
-                if (puzzle.getTile(x, y) == Tile.EMPTY)
+                if (puzzle.getTile(x, y) == Tile.FLOOR)
                 {
                     if (road != null)
                     {

@@ -1,0 +1,6 @@
+public enum Tile {
+    NONE,
+    WALL,
+    FLOOR,
+    GOAL
+}
