@@ -368,7 +368,7 @@ public class GameManager : Singleton<GameManager>
         }
         else if (Input.GetKeyDown(KeyCode.U))
         {
-            OnPurchasedUnlockCharacter("unlock_sunflower");
+            OnPurchasedUnlockCharacter(Purchaser.kProductIDUnlockSunFlower);
         }
         else if (Input.GetKeyDown(KeyCode.R))
         {

@@ -12,6 +12,7 @@ public class InputController : MonoBehaviour {
 	
 	void Update() {
 		CheckSwipes();
+		CheckKeys();
 	}
 	
 	bool isContinouslyStationary(int frames) {
