@@ -150,6 +150,10 @@ public static class Commands
                 o.AppendLine("  " + t.gameObject.name + ": " + (t.text ?? "").Replace("\n", "\\n"));
             foreach (var t in top.GetComponentsInChildren<Toggle>().Where(t => t.gameObject.activeInHierarchy))
                 o.AppendLine("  " + t.gameObject.name + ": " + (t.isOn ? "on" : "off"));
+            var buttons = top.GetComponentsInChildren<Button>().Where(b => b.gameObject.activeInHierarchy);
+            o.AppendLine("  buttons: " + string.Join(", ", buttons.Select(b => b.gameObject.name + (b.interactable ? "" : " (disabled)"))));
+            foreach (var r in top.GetComponentsInChildren<RawImage>().Where(r => r.texture != null && r.gameObject.activeInHierarchy))
+                o.AppendLine("  " + r.gameObject.name + ": picture");
         }
         var gm = Object.FindObjectOfType(typeof(GameManager)) as GameManager;
         if (gm == null) return o.ToString();
@@ -202,6 +206,11 @@ public static class Commands
             for (int c = 0; c < cols; c++) line.Append(grid[r, c]);
             o.AppendLine(line.ToString());
         }
+        if (m.player) o.AppendLine("player: " + m.player.playerName);
+        var arrow = m.mapHolder.GetComponentInChildren<Follow>();   // the hint arrow: its model points along its -z
+        if (arrow == null) return;
+        var f = arrow.transform.rotation * Vector3.back;
+        o.AppendLine("hint arrow: " + (Mathf.Abs(f.x) > Mathf.Abs(f.z) ? (f.x > 0 ? "down" : "up") : (f.z > 0 ? "right" : "left")));
     }
 
     // Unity's event system: runs the host's clicks and touches in its Update.

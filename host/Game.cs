@@ -205,10 +205,12 @@ static class Scenes
         m.tutorialPanel = TutorialPanel();
         m.gameOver1Panel = GameOver1Panel();
         m.gameOver2Panel = GameOver2Panel();
-        m.pausePanel = Panel<PausePanelController>("PausePanel", out _).gameObject;
+        m.pausePanel = Panel<PausePanelController>("PausePanel", out var p).gameObject;
+        Btn(p, "OptionsButton");
         m.optionsPanel = OptionsPanel();
-        var credits = Panel<CreditsPanelController>("CreditsPanel", out var p);
+        var credits = Panel<CreditsPanelController>("CreditsPanel", out p);
         credits.versionText = Txt(p, "VersionText");
+        Btn(p, "CloseButton");
         m.creditsPanel = credits.gameObject;
         m.pickCharacterPanel = PickCharacterPanel();
         m.freeGiftPanel = FreeGiftPanel();
@@ -224,9 +226,12 @@ static class Scenes
         m.thankYouPurchasingPanel = thanks.gameObject;
         var polaroid = Panel<PolaroidSharePanelController>("PolaroidPanel", out p);
         polaroid.polaroidImage = Ui(p, "PolaroidImage", typeof(RawImage)).GetComponent<RawImage>();
+        Btn(p, "ShareButton");
+        Btn(p, "CloseButton");
         m.polaroidSharePanel = polaroid.gameObject;
         m.helpPanel = Panel<HelpPanelController>("HelpPanel", out p).gameObject;
         Txt(p, "HelpText", "Push every box onto a goal.");
+        Btn(p, "CloseButton");
         var loading = Panel<LoadingPanel>("LoadingPanel", out p);
         loading.logo = Ui(p, "Logo", typeof(RawImage)).transform;
         m.loadingPanel = loading.gameObject;
@@ -248,6 +253,8 @@ static class Scenes
         c.statusTag = Blinking(c.leftButtonsGroup.transform, "StatusTag");
         Txt(c.statusTag.transform, "StatusText");
         c.selectCharacterButton = Blinking(c.rightButtonsGroup.transform, "SelectCharacterButton");
+        Btn(c.leftButtonsGroup.transform, "OptionsButton");
+        Btn(c.rightButtonsGroup.transform, "ChallengesButton");
         return c.gameObject;
     }
 
@@ -297,6 +304,7 @@ static class Scenes
         c.weatherEffectsToggle = Tog(p, "WeatherEffectsToggle", true, c.OnToggleWeatherEffects);
         c.rateButton = Btn(p, "RateButton").GetComponent<Button>();
         c.restorePurchasesButton = Btn(p, "RestorePurchasesButton").GetComponent<Button>();
+        foreach (var b in new[] { "CreditsButton", "HelpButton", "LeaderboardButton", "PrivacyPolicyButton", "RemoveAdsButton", "CloseButton" }) Btn(p, b);
         return c.gameObject;
     }
 
@@ -306,6 +314,7 @@ static class Scenes
         c.charactersScrollSnap = Snap(p, "CharactersScrollSnap", out c.scrollSnapContent, c.OnItemChanged, c.OnItemChangedEnd, typeof(ScrollSnap));
         c.shareButton = Btn(p, "ShareButton");
         Btn(p, "WinPrizeButton");
+        Btn(p, "CloseButton");
         var item = Ui(null, "CharacterListItem", typeof(CharacterListItem)).GetComponent<CharacterListItem>();
         var t = item.transform;
         item.nameText = Txt(t, "NameText");
@@ -382,10 +391,13 @@ static class Scenes
         c.tapImage = Ui(p, "TapImage", typeof(RawImage));
         c.menuButtons = Ui(p, "MenuButtons");
         c.shopButton = Btn(c.menuButtons.transform, "ShopButton");
+        foreach (var b in new[] { "OptionsButton", "CharactersButton", "ChallengesButton" }) Btn(c.menuButtons.transform, b);
         c.functionButtons = Ui(p, "FunctionButtons");
+        foreach (var b in new[] { "UndoButton", "ResetButton", "HintButton" }) Btn(c.functionButtons.transform, b);
         c.hintStatusTag = Blinking(p, "HintStatusTag");   // not in a group that HideAll turns off: its timer reads it
         Txt(c.hintStatusTag.transform, "HintStatusText");
         c.gameOverButtons = Ui(p, "GameOverButtons");
+        Btn(c.gameOverButtons.transform, "ContinueButton");
         c.wonShareButton = Btn(c.gameOverButtons.transform, "WonShareButton");
         c.polaroid = Ui(c.gameOverButtons.transform, "Polaroid", typeof(RawImage));
         c.polaroidImage = Ui(c.polaroid.transform, "PolaroidImage", typeof(RawImage)).GetComponent<RawImage>();
@@ -425,6 +437,7 @@ static class Scenes
         c.buyHintsPriceText = Txt(Btn(p, "BuyHintsButton").transform, "BuyHintsPriceText");
         c.watchAdButton = Btn(p, "WatchAdButton").GetComponent<Button>();
         c.adStatusText = Txt(c.watchAdButton.transform, "AdStatusText");
+        Btn(p, "CloseButton");
         return c.gameObject;
     }
 

@@ -93,7 +93,7 @@ public class DailyRewardPanelController : MonoBehaviour
         rows[activeRowIndex].GetComponent<RawImage>().color = new Color(0.0627451f, 0.0627451f, 0.0627451f, 0.7529412f);
         rows[activeRowIndex].GetComponent<CanvasGroup>().alpha = 0.3f;
 
-        int daysInARowValue = PlayerPrefs.GetInt(Constants.PrefKeyLastDailyRewardDaysInARow, 1);
+        int daysInARowValue = PlayerPrefs.GetInt(Constants.PrefKeyLastDailyRewardDaysInARow, 2);
         int rewardValue = Singleton<GameManager>.Instance.GetComponent<DailyRewardManager>().GetDailyRewardValue(daysInARowValue);
 
         if (rewardValue > 0)

@@ -6,6 +6,16 @@ public class FreeGiftMapManager : MapManager
     public GameObject giftBox;
     [HideInInspector] public Transform giftDroppingSpot;
 
+    void OnEnable()
+    {
+        EventManager.StartListening("RequestFreeGift", NewMap);
+    }
+
+    void OnDisable()
+    {
+        EventManager.StopListening("RequestFreeGift", NewMap);
+    }
+
     public void NewMap(int giftValue)
     {
         borderRows = 1;

@@ -111,7 +111,7 @@ public class PickCharacterPanelController : MonoBehaviour {
     public void UnlockPlayer(string playerId) {
         foreach (Transform child in scrollSnapContent) {
             CharacterListItem item = child.GetComponent<CharacterListItem>();
-            if (string.Equals(item.GetComponentInChildren<Player>().playerId, playerId)) {
+            if (string.Equals(item.playerId, playerId)) {
                
                 charactersScrollSnap.GetComponent<ScrollSnap>().ChangePage(child.GetSiblingIndex());
 

@@ -393,7 +393,7 @@ public class UIManager : Singleton<UIManager> {
                 .Append(coinImgObj.transform.DOMove(numCoinsText.transform.position, UnityEngine.Random.Range(0.25f, 0.5f)).SetEase(Ease.InQuad))
                 .AppendCallback(() => {
 					Singleton<GameManager>.Instance.numCoins++;
-					numCoinsText.text = string.Format("{0}", Singleton<GameManager>.Instance.numCoins);
+					UpdateCoinScore();
                     Destroy(coinImgObj);
 					Singleton<SoundManager>.Instance.PlaySfx (Singleton<SoundManager>.Instance.pickupCoinSound);
                 });
