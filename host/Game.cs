@@ -148,7 +148,6 @@ static class Scenes
         cam.tag = "MainCamera";
         cam.transform.position = new Vector3(108, 14, 3);
         cam.transform.rotation = Quaternion.Euler(60, -90, 0);   // looks down toward -x: screen up is -x, screen right is +z
-        cam.GetComponent<SmoothFollow>().offset = new Vector3(8, 14, 0);   // on the +x side of the player, as it looks toward -x
         cam.GetComponent<Grayscale>().enabled = false;
         var bkg = Obj("Background Camera", null, typeof(Camera), typeof(BackgroundController));
         bkg.GetComponent<BackgroundController>().starFieldParticlePrefab = Particle("StarField", false);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class SmoothFollow : MonoBehaviour {
 
-    public Vector3 offset = new Vector3(-8f, 14f, 0f);
+    public Vector3 offset = new Vector3(8f, 14f, 0f);
     public float damping = 3f;
 
     private Transform target;
