@@ -137,7 +137,8 @@ public static class Commands
         c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
             .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == args.Length && (args.Length == 0 || m.GetParameters()[0].ParameterType == typeof(int)));
 
-    // The screen: open panels, the top panel's active texts and toggles, the coins, and each map as the game camera sees it.
+    // The screen: open panels, the top panel's active texts and toggles, the coins and score while shown, the falling
+    // weather, and each map as the game camera sees it.
     static string Show()
     {
         var o = new StringBuilder();
@@ -155,9 +156,15 @@ public static class Commands
             foreach (var r in top.GetComponentsInChildren<RawImage>().Where(r => r.texture != null && r.gameObject.activeInHierarchy))
                 o.AppendLine("  " + r.gameObject.name + ": picture");
         }
+        if (ui != null && ui.coinStat.activeInHierarchy) o.AppendLine("coins: " + ui.numCoinsText.text);
+        if (ui != null && ui.scoreStat.activeInHierarchy) o.AppendLine("score: " + ui.scoreText.text + ", best " + ui.bestScoreText.text);
+        var wm = Object.FindObjectOfType(typeof(WeatherManager)) as WeatherManager;
+        foreach (var w in wm == null ? new GameObject[0] : new[] { wm.rainParticlePrefab, wm.snowParticlePrefab })
+        {
+            if (GameObject.Find(w.name) != null) o.AppendLine("weather: " + (w == wm.rainParticlePrefab ? "rain" : "snow"));
+        }
         var gm = Object.FindObjectOfType(typeof(GameManager)) as GameManager;
         if (gm == null) return o.ToString();
-        o.AppendLine("coins: " + gm.numCoins);
         foreach (var m in gm.GetComponents<MapManager>())
         {
             if (m.mapHolder != null) Map(m, o);

@@ -276,7 +276,7 @@ static class Scenes
         c.mazesText = Txt(p, "MazesText");
         c.dailyRewardButton = Blinking(p, "DailyRewardButton");
         c.dailyRewardTimeLeftLabel = Ui(p, "DailyRewardTimeLeftLabel");
-        Txt(c.dailyRewardTimeLeftLabel.transform, "DailyRewardTimeLeftText", "Next Daily Reward soon");
+        Txt(c.dailyRewardTimeLeftLabel.transform, "DailyRewardTimeLeftText");
         c.winPrizeButton = Blinking(p, "WinPrizeButton");
         c.watchAdButton = Blinking(p, "WatchAdButton");
         c.rateButton = Blinking(p, "RateButton");

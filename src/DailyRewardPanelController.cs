@@ -115,6 +115,7 @@ public class DailyRewardPanelController : MonoBehaviour
 
     public void OnButtonContinue()
     {
+        Singleton<GameManager>.Instance.NextGame();
         Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.buttonClickSound);
     }
 

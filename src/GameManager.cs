@@ -106,6 +106,7 @@ public class GameManager : Singleton<GameManager>
         // ------- Animate to smooth
         Application.targetFrameRate = 60;
         numCoins = PlayerPrefs.GetInt(Constants.PrefKeyNumCoins, 0);
+        bestScore = PlayerPrefs.GetInt(Constants.PrefKeyBestScore, 0);
         Singleton<UIManager>.Instance.UpdateCoinScore();
         //--------- QUALITY AUTO
         if (PlayerPrefs.GetInt(Constants.PrefKeyShadow, 1) == 1)

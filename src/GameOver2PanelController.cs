@@ -102,12 +102,16 @@ public class GameOver2PanelController : MonoBehaviour {
             } else {
                 if (!isShowDailyRewardLabel) {
                     dailyRewardTimeLeftLabel.SetActive(true);
+                    string dailyRewardTimeSpanLeft = Singleton<GameManager>.Instance.GetComponent<DailyRewardManager>().DailyRewardTimeSpanLeft();
+                    dailyRewardTimeLeftLabel.GetComponentInChildren<Text>().text = string.Format("Next Daily Reward in {0}", dailyRewardTimeSpanLeft);
 
                     PlayerPrefs.SetInt(Constants.PrefKeyIsShownDailyRewardTimeLeft, 1);
                     PlayerPrefs.Save();
                 } else {
                     if (Random.value < 0.5f) {
                         dailyRewardTimeLeftLabel.SetActive(true);
+                        string dailyRewardTimeSpanLeft = Singleton<GameManager>.Instance.GetComponent<DailyRewardManager>().DailyRewardTimeSpanLeft();
+                        dailyRewardTimeLeftLabel.GetComponentInChildren<Text>().text = string.Format("Next Daily Reward in {0}", dailyRewardTimeSpanLeft);
                     }
                 }
             }
@@ -234,6 +238,7 @@ public class GameOver2PanelController : MonoBehaviour {
         if (shouldShowAd && Singleton<GameManager>.Instance.sessionReplayCount % Singleton<GameManager>.Instance.numGameOverToShowInterstitialAd == 0) {
             Singleton<GameManager>.Instance.ShowInterstitialAd();
         }
+        Singleton<GameManager>.Instance.NextGame();
     }
 
     public void OnButtonRate() {

@@ -81,7 +81,14 @@ public class OptionsPanelController : MonoBehaviour {
     }
 
     public void OnToggleWeatherEffects() {
+        PlayerPrefs.SetInt(Constants.PrefKeyWeatherEffects, weatherEffectsToggle.isOn ? 1 : 0);
 
+        if (!weatherEffectsToggle.isOn) {
+            Singleton<WeatherManager>.Instance.StopWeather();
+            Singleton<SoundManager>.Instance.ResumeBackgroundMusic();
+        }
+
+        Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.buttonClickSound);
     }
 
     public void OnButtonRemoveAds() {

@@ -213,6 +213,198 @@ public class Purchaser : MonoBehaviour, IStoreListener
             { kProductNameGooglePlayBuyHints, GooglePlay.Name },
             { kProductNameWindowsStoreBuyHints, WinRT.Name }
         });
+        builder.AddProduct(kProductIDUnlockAlienWoman, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockAlienWoman, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockAlienWoman, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockAlienWoman, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockMadBird, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockMadBird, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockMadBird, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockMadBird, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockBatBoy, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockBatBoy, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockBatBoy, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockBatBoy, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockBear, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockBear, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockBear, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockBear, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockBull, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockBull, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockBull, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockBull, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockChicken, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockChicken, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockChicken, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockChicken, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockCow, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockCow, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockCow, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockCow, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockCrocodile, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockCrocodile, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockCrocodile, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockCrocodile, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockDeer, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockDeer, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockDeer, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockDeer, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockDog, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockDog, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockDog, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockDog, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockDuck, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockDuck, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockDuck, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockDuck, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockElephant, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockElephant, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockElephant, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockElephant, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockJumpyBird, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockJumpyBird, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockJumpyBird, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockJumpyBird, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockFox, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockFox, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockFox, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockFox, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockFrog, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockFrog, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockFrog, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockFrog, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockGiraffe, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockGiraffe, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockGiraffe, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockGiraffe, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockHippo, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockHippo, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockHippo, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockHippo, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockLion, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockLion, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockLion, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockLion, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockMonkey, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockMonkey, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockMonkey, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockMonkey, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockPanda, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockPanda, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockPanda, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockPanda, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockPeaShooter, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockPeaShooter, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockPeaShooter, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockPeaShooter, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockPig, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockPig, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockPig, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockPig, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockRabbit, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockRabbit, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockRabbit, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockRabbit, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockRaccoon, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockRaccoon, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockRaccoon, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockRaccoon, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockRooster, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockRooster, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockRooster, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockRooster, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockSheep, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockSheep, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockSheep, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockSheep, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockSunFlower, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockSunFlower, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockSunFlower, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockSunFlower, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockSuperBoy, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockSuperBoy, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockSuperBoy, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockSuperBoy, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockTiger, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockTiger, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockTiger, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockTiger, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockZebra, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockZebra, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockZebra, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockZebra, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockZombie, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockZombie, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockZombie, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockZombie, WinRT.Name }
+        });
+        builder.AddProduct(kProductIDUnlockFunkyBoy, ProductType.NonConsumable, new IDs
+        {
+            { kProductNameAppleUnlockFunkyBoy, AppleAppStore.Name },
+            { kProductNameGooglePlayUnlockFunkyBoy, GooglePlay.Name },
+            { kProductNameWindowsStoreUnlockFunkyBoy, WinRT.Name }
+        });
 
         UnityPurchasing.Initialize(this, builder);
     }

@@ -324,7 +324,7 @@ public class UIManager : Singleton<UIManager> {
 
 	public void ShowScoreStat()
 	{
-
+		scoreStat.SetActive (true);
 	}
 
 	public void HideScoreStat()
@@ -334,7 +334,7 @@ public class UIManager : Singleton<UIManager> {
 
 	public void ShowCoinStat()
 	{
-		
+		coinStat.SetActive (true);
 	}
 
 	public void HideCoinStat()

@@ -3,8 +3,8 @@
  * GameManager.playerPrefabs, poses it in the container for a UI render camera and shows its name.
  * The NEW label appears only if PlayerPrefs does not yet mark that character unlocked, and the
  * character is then marked unlocked. A fire-cracker effect and sound play even when no character
- * was found. Share and Select both store the index as the chosen character, and Close hands
- * control to UIManager.
+ * was found. Share and Select both store the index as the chosen character, and Close goes on
+ * playing with the chosen character.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -126,6 +126,7 @@ public class UnlockCharacterPanelController : MonoBehaviour
     public void OnButtonClose()
     {
         UIManager.Instance.CloseUnlockCharacter();
+        GameManager.Instance.NextGame();
 
         SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonClickSound);
     }

@@ -8,6 +8,9 @@ public class WeatherManager : Singleton<WeatherManager> {
 
     public bool StartRainyWeather(float chanceOfRain) {
         StopWeather();
+        if (PlayerPrefs.GetInt(Constants.PrefKeyWeatherEffects, 1) == 0) {
+            return false;
+        }
 
         var randomChance = UnityEngine.Random.Range(0f, 1f);
         if (randomChance < chanceOfRain) {
@@ -23,6 +26,9 @@ public class WeatherManager : Singleton<WeatherManager> {
 
     public bool StartSnowyWeather(float chanceOfSnow) {
         StopWeather();
+        if (PlayerPrefs.GetInt(Constants.PrefKeyWeatherEffects, 1) == 0) {
+            return false;
+        }
         
         var randomChance = UnityEngine.Random.Range(0f, 1f);
         if (randomChance < chanceOfSnow) {

@@ -29,8 +29,9 @@ public class MenuJobsTests
         GameRun.Start();
         string screen = GameRun.Do("click OnButtonCharactersList", "click ChangePage 3", "show");
         Assert.Contains("NameText: Chicken", screen);
+        Assert.Contains("PriceText: XXX 0", screen);
         Assert.Contains("buttons: BuyButton, WinPrizeButton", screen);
-        Assert.Contains("BuyProductID: FAIL", GameRun.Do("click CharacterListItem#4.OnBuyButton"));
+        Assert.Contains("purchase of unlock_chicken declined", GameRun.Do("click CharacterListItem#4.OnBuyButton"));
         Assert.Equal(-1, Pref(Purchaser.kProductIDUnlockChicken));
 
         screen = GameRun.Do("click ChangePage 2", "show");
@@ -77,6 +78,10 @@ public class MenuJobsTests
         Assert.Equal(1, Pref(player.playerId));
         GameRun.Do("click OnButtonSelect");
         Assert.Equal(index, Pref(Constants.PrefKeyCharacterIndex));
+        screen = GameRun.Do("click OnButtonClose", "key DownArrow", "show");   // closing it goes on playing, as the chosen one
+        Assert.Contains("panels: SokobanChallengePanel\n", screen);
+        Assert.Contains("NumMovesText: 1", screen);
+        Assert.Contains("player: " + player.playerName, screen);
     }
 
     [Fact]
@@ -108,6 +113,7 @@ public class MenuJobsTests
         Assert.Contains("RemoveAdsPriceText: XXX 0", screen);
         Assert.Contains("BuyHintsPriceText: XXX 0", screen);
         Assert.Contains("AdStatusText: +5 Hints", screen);
+        Assert.Contains("coins: 0", screen);
 
         screen = GameRun.Do("click OnButtonWatchAd", "show");
         Assert.Contains("panels: SokobanChallengePanel > ThankYouPurchasingPanel", screen);
@@ -183,6 +189,34 @@ public class MenuJobsTests
         Assert.Equal(6, QualitySettings.GetQualityLevel());
     }
 
+    // Plays on (key N) up to max levels until rain or snow falls.
+    static bool NextLevelsShowWeather(int max)
+    {
+        for (int i = 0; i < max; i++)
+        {
+            if (GameRun.Do("key N", "show").Contains("weather:")) return true;
+        }
+        return false;
+    }
+
+    [Fact]
+    public void WeatherEffectsOffStopRainAndSnowNowAndOnLaterLevelsAndAreReadBackNextRun()
+    {
+        GameRun.Start();
+        Assert.True(NextLevelsShowWeather(30));
+        string screen = GameRun.Do("click OnButtonOptions", "click WeatherEffectsToggle", "show");
+        Assert.Contains("WeatherEffectsToggle: off", screen);
+        Assert.DoesNotContain("weather:", screen);
+        GameRun.Do("click OnButtonCloseOptions");
+        Assert.False(NextLevelsShowWeather(10));
+
+        Game.Start();   // the next run with the saved options
+        GameRun.Do("wait 6");
+        Assert.Contains("WeatherEffectsToggle: off", GameRun.Do("click OnButtonOptions", "show"));
+        GameRun.Do("click WeatherEffectsToggle", "click OnButtonCloseOptions");
+        Assert.True(NextLevelsShowWeather(30));
+    }
+
     [Fact]
     public void RatePanelComesFromLevelSixLaterThenOkRatesAddsHintsAndOpensTheStorePage()
     {
@@ -210,7 +244,7 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void PolaroidSharesAPictureAndTheLeaderboardShowsTheScore()
+    public void PolaroidSharesAPictureAndTheLeaderboardOpens()
     {
         GameRun.Start();
         string screen = GameRun.Do("click OnButtonShare", "wait 1", "show");
@@ -225,7 +259,7 @@ public class MenuJobsTests
         Assert.Contains("NativeShare: would share text \"Level ", shared);
         Assert.Contains(".png, url https://play.google.com", shared);
         Assert.Contains("panels: SokobanChallengePanel\n", shared);
-        Assert.Contains("best score " + GM.score, GameRun.Do("click OnButtonOptions", "click OnButtonLeaderboard"));
+        Assert.Contains("leaderboard \"YOUR_SHOW_LEADERBOARD_ID\"", GameRun.Do("click OnButtonOptions", "click OnButtonLeaderboard"));
     }
 
     [Fact]

@@ -176,7 +176,7 @@ public class PuzzleJobsTests
 
         GameManager.Instance.numCoins = 99;
         s = GameRun.Do("click ChallengeListItem#1.OnUnlockButton", "show");
-        Assert.Contains("coins: 99", s);
+        Assert.Equal(99, GameManager.Instance.numCoins);
         Assert.DoesNotContain("NewTag", s);
         GameManager.Instance.numCoins = 100;
         s = GameRun.Do("click ChallengeListItem#1.OnUnlockButton", "show");

@@ -43,9 +43,11 @@ public class RewardJobsTests
         Assert.Contains("<pref name=\"NumCoins\" type=\"int\">20</pref>", SavedPrefs);
         Assert.Equal(2, PlayerPrefs.GetInt(Constants.PrefKeyLastDailyRewardDaysInARow));
 
-        screen = GameRun.Do("key N", "click GameManager.GameOver2", "wait 2", "show");
+        Assert.Contains("panels: SokobanChallengePanel\n", GameRun.Do("click OnButtonContinue", "show"));
+        screen = GameRun.Do("click GameManager.GameOver2", "wait 2", "show");
         Assert.Contains("panels: GameOver2Panel", screen);
         Assert.DoesNotContain("DailyRewardButton", screen);
+        Assert.Contains("DailyRewardTimeLeftText: Next Daily Reward in 23h:5", screen);
     }
 
     [Fact]
@@ -59,7 +61,7 @@ public class RewardJobsTests
 
         screen = GameRun.Do("click OnButtonCollectDailyReward", "wait 1", "show");
         AssertUnlockedShown(screen);
-        Assert.Contains("coins: 0", screen);
+        Assert.Equal(0, Gm.numCoins);
         Assert.Equal(7, PlayerPrefs.GetInt(Constants.PrefKeyLastDailyRewardDaysInARow));
     }
 
@@ -75,7 +77,6 @@ public class RewardJobsTests
         Assert.Contains("NumCoinsToWinPrizeText: 100", screen);
 
         screen = GameRun.Do("click OnButtonOpenPrize", "show");
-        Assert.Contains("coins: 50", screen);
         Assert.DoesNotContain("OpenPrizeButton", screen);
         Assert.Equal(50, PlayerPrefs.GetInt(Constants.PrefKeyNumCoins));
 
@@ -144,7 +145,7 @@ public class RewardJobsTests
 
         Assert.Contains("PlayGameServices: leaderboard", GameRun.Do("click OnButtonLeaderboard"));
         Assert.Contains("My best score: 7", GameRun.Do("click OnButtonShare"));
-        Assert.Contains("panels: SokobanChallengePanel", GameRun.Do("click OnButtonReplay", "click GameManager.NextGame", "show"));
+        Assert.Contains("panels: SokobanChallengePanel", GameRun.Do("click OnButtonReplay", "show"));
 
         // The gift taken and coins enough for the prize: prize and ad buttons, and the gift's time left.
         Gm.GetComponent<GiftManager>().ConsumeFreeGift();
@@ -152,6 +153,18 @@ public class RewardJobsTests
         screen = GameRun.Do("click GameManager.GameOver2", "wait 2", "show");
         Assert.Contains("FreeGiftTimeLeftText: Next Free Gift in 29m", screen);
         Assert.Contains("buttons: WinPrizeButton, WatchAdButton, OptionsButton", screen);
+    }
+
+    [Fact]
+    public void TheBestScoreSavedInAnEarlierRunShowsOnGameOver2()
+    {
+        GameRun.Start();
+        PlayerPrefs.SetInt(Constants.PrefKeyBestScore, 5000);
+        PlayerPrefs.Save();
+        Game.Start();   // the next run
+        GameRun.Do("wait 6");
+        Gm.score = 7;
+        Assert.Contains("BestScoreText: Best: 5000", GameRun.Do("click GameManager.GameOver2", "wait 2", "show"));
     }
 
     [Fact]

@@ -14,6 +14,7 @@ public class StartTests
         Assert.Contains("NumMovesText: 0", screen);
         Assert.Contains("BestNumMovesText: ...", screen);
         Assert.Contains("@", screen);
+        Assert.DoesNotContain("coins:", screen);
 
         var level = GameManager.Instance.playedLevelsCollection.levels[0];
         foreach (char move in level.Solution)

@@ -34,7 +34,7 @@ namespace Prime31
         // Call this method for showing the Global Leaderboard
         public void ShowLeaderBoard ()
         {
-            string globalLeaderBoardID = "YOUR_SUBMIT_LEADERBOARD_ID";
+            string globalLeaderBoardID = "YOUR_SHOW_LEADERBOARD_ID";
             PlayGameServices.showLeaderboard (globalLeaderBoardID);
         }
 
