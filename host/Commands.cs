@@ -172,18 +172,15 @@ public static class Commands
         return o.ToString();
     }
 
-    const string Rank = "# .oT$*GHE@";   // what covers what in one cell
+    const string Rank = "# .$*GH@";   // what covers what in one cell
 
     static char Glyph(GameObject go)
     {
         if (go.GetComponent<Player>()) return '@';
-        if (go.GetComponent<Enemy>()) return 'E';
         if (go.GetComponent<Helicopter>()) return 'H';
         if (go.GetComponent<GiftBox>()) return 'G';
         if (go.GetComponent<WoodBox>()) return '$';
-        if (go.GetComponent<Switch>() || go.GetComponent<Dot>()) return '.';
-        if (go.GetComponent<PowerUp>()) return 'o';
-        if (go.GetComponent<Teleport>()) return 'T';
+        if (go.GetComponent<Switch>()) return '.';
         return go.name.StartsWith("Road") ? ' ' : '\0';
     }
 

@@ -497,21 +497,6 @@ static class Scenes
         freeGift.giftBox = gift;
 
         var showUp = Particle("ShowUpParticle", false);
-        var pac = go.GetComponent<PacmanMapManager>();
-        pac.enemiesPrefabs = new[] { Character<Enemy>("EnemyRed", "Enemy", new Vector2(11, 13), showUp).gameObject,
-                                     Character<Enemy>("EnemyBlue", "Enemy", new Vector2(11, 14), showUp).gameObject };
-        pac.dotPrefab = Pre("Dot", null, typeof(Dot));
-        Box<Dot>(pac.dotPrefab, true, new Vector3(0.4f, 0.4f, 0.4f));
-        Art("model", pac.dotPrefab.transform);
-        pac.coinPrefab = Pre("Coin", null, typeof(Coin));
-        Box<Coin>(pac.coinPrefab, true, new Vector3(0.6f, 0.6f, 0.6f));
-        Art("model", pac.coinPrefab.transform);
-        pac.powerupPrefab = Pre("PowerUp", null, typeof(Blink), typeof(PowerUp));
-        Box<PowerUp>(pac.powerupPrefab, true, new Vector3(0.6f, 0.6f, 0.6f));
-        pac.powerupPrefab.GetComponent<Blink>().renderer2 = Art("model", pac.powerupPrefab.transform).GetComponent<MeshRenderer>();
-        pac.teleportPrefab = Pre("Teleport", null, typeof(Teleport));
-        pac.teleportPrefab.tag = "Teleport";
-        Box<Teleport>(pac.teleportPrefab, true, new Vector3(0.6f, 1, 0.6f));
 
         var gm = go.GetComponent<GameManager>();
         gm.playerPrefabs = new[]
@@ -534,21 +519,14 @@ static class Scenes
     }
 
     // A character prefab: root with its script, kinematic body and trigger box, and a "model" child.
-    static T Character<T>(string name, string tag, Vector2 startCell, GameObject showUp) where T : Character
-    {
-        var go = Pre(name, null, typeof(T));
-        go.tag = tag;
-        Kinematic(go);
-        var c = Box<T>(go, true, new Vector3(0.8f, 1, 0.8f));
-        Art("model", go.transform, typeof(Animator), typeof(AnimationEvents));
-        c.startCell = startCell;
-        c.showUpParticle = showUp;
-        return c;
-    }
-
     static GameObject Player(string name, string id, bool unlocked, GameObject showUp)
     {
-        var p = Character<Player>(name, "Player", new Vector2(23, 13), showUp);
+        var go = Pre(name, null, typeof(Player));
+        go.tag = "Player";
+        Kinematic(go);
+        var p = Box<Player>(go, true, new Vector3(0.8f, 1, 0.8f));
+        Art("model", go.transform, typeof(Animator), typeof(AnimationEvents));
+        p.showUpParticle = showUp;
         p.playerName = name;
         p.playerId = id;
         p.defaultUnlocked = unlocked;
