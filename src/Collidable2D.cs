@@ -2,6 +2,4 @@ using System.Collections.Generic;
 
 public interface Collidable2D {
     List<Vec2D> vertices();
-    List<LineSegment> edges();
-    Vec2D center();
 }

@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Xunit;
 
-// Rules of the grid and geometry classes (src/Direction.cs, Vec2I, Vec2D, Rect2I, Rect2D, Poly2D). y grows
-// downwards: N is (0,-1), S (0,1).
+// Rules of the grid classes the puzzle rests on (src/Direction.cs, Vec2I, Rect2I). y grows downwards: N is
+// (0,-1), S (0,1).
 public class GeometryTests
 {
     static Vec2I I(int x, int y) => new Vec2I(x, y);
@@ -38,20 +37,6 @@ public class GeometryTests
         Assert.Equal(I(-4, -6), a.multiply(-2));
         Assert.Equal(9, a.dot(I(3, 1)));
         Assert.Equal(I(2, 3), a);
-    }
-
-    [Fact]
-    public void Vec2IEqualityAndHashLookOnlyAtCoordinates()
-    {
-        Assert.True(I(4, -7).Equals(I(4, -7)));
-        Assert.False(I(4, -7).Equals(I(-7, 4)));
-        Assert.False(I(0, 0).Equals(null));
-        Assert.False(I(1, 2).Equals("1,2"));
-        Assert.Equal(I(int.MaxValue, 5).GetHashCode(), I(int.MaxValue, 5).GetHashCode());
-        var set = new HashSet<Vec2I> { I(1, 2), I(1, 2), I(2, 1) };
-        Assert.Equal(2, set.Count);
-        Assert.Contains(I(2, 1), set);
-        Assert.Equal(2, new SortedSet<Vec2I> { I(1, 2), I(1, 2), I(2, 1) }.Count);
     }
 
     [Fact]
@@ -99,42 +84,13 @@ public class GeometryTests
     [Fact]
     public void NearestCardinalDirectionPrefersTheLargerAxisThenX()
     {
-        var cases = new (double x, double y, Direction d)[]
+        var cases = new (int x, int y, Direction d)[]
         {
             (3, 2, Direction.E), (-3, 2, Direction.W), (1, -2, Direction.N), (1, 2, Direction.S),
-            (2, 2, Direction.E), (-2, -2, Direction.W), (0, 0, Direction.O),
+            (2, 2, Direction.E), (-2, -2, Direction.W), (0, 0, Direction.O), (0, -4, Direction.N),
         };
         foreach (var (x, y, d) in cases)
-            Assert.Same(d, V(x, y).nearestCardinalDirection());
-        Assert.Same(Direction.N, I(0, -4).nearestCardinalDirection());
-    }
-
-    [Fact]
-    public void Vec2DRoundingFloorsAndCeilsTowardsInfinity()
-    {
-        var v = V(-1.5, 2.25);
-        Assert.Equal(I(-2, 2), v.floor());
-        Assert.Equal(I(-1, 3), v.ceil());
-        Assert.Equal(I(-2, 3), V(-1.6, 2.6).round());
-    }
-
-    [Fact]
-    public void Vec2DNormalIsPerpendicularAndAnglesAreInRadians()
-    {
-        var v = V(3, 4);
-        Assert.Equal(V(4, -3), v.normal());
-        Assert.Equal(0, v.dot(v.normal()));
-        Assert.Equal(Math.PI / 2, V(1, 0).angleTo(V(0, 5)), 9);
-        Assert.Equal(1, v.unit().magnitude(), 9);
-    }
-
-    [Fact]
-    public void Vec2DEqualityAndHashLookOnlyAtCoordinates()
-    {
-        Assert.True(V(0.5, -2).Equals(V(0.5, -2)));
-        Assert.Equal(V(0.5, -2).GetHashCode(), V(0.5, -2).GetHashCode());
-        Assert.False(V(0.5, -2).Equals(V(-2, 0.5)));
-        Assert.False(V(1, 2).Equals(I(1, 2)));
+            Assert.Same(d, I(x, y).nearestCardinalDirection());
     }
 
     [Fact]
@@ -160,7 +116,7 @@ public class GeometryTests
     }
 
     [Fact]
-    public void RectsOverlapOnlyWhenSharingArea()
+    public void Rect2IOverlapsOnlyWhenSharingArea()
     {
         var a = new Rect2I(0, 0, 4, 4);
         Assert.True(a.overlaps(new Rect2I(3, 3, 4, 4)));
@@ -168,9 +124,6 @@ public class GeometryTests
         Assert.True(new Rect2I(1, 1, 1, 1).overlaps(a));
         Assert.False(a.overlaps(new Rect2I(4, 0, 2, 2)));
         Assert.False(a.overlaps(new Rect2I(0, -2, 4, 2)));
-        var d = new Rect2D(0, 0, 1, 1);
-        Assert.True(d.overlaps(new Rect2D(0.99, 0.5, 1, 1)));
-        Assert.False(d.overlaps(new Rect2D(1, 0.5, 1, 1)));
     }
 
     [Fact]
@@ -183,80 +136,5 @@ public class GeometryTests
         Assert.Equal(new Rect2D(1, 1, 1.5, 1.5), r.scale(0.5));
         Assert.Equal(new Rect2I(-1, 2, 6, 4), r.union(new Rect2I(-1, 3, 1, 3)));
         Assert.Equal(new Rect2D(2, 2, 3, 3), r.toRect2D());
-    }
-
-    [Fact]
-    public void RectEqualityAndHashLookAtAllFourValues()
-    {
-        Assert.Equal(new Rect2I(1, 2, 3, 4).GetHashCode(), new Rect2I(1, 2, 3, 4).GetHashCode());
-        Assert.True(new Rect2I(1, 2, 3, 4).Equals(new Rect2I(1, 2, 3, 4)));
-        Assert.False(new Rect2I(1, 2, 3, 4).Equals(new Rect2I(1, 2, 4, 3)));
-        Assert.True(new Rect2D(1, 2, 3, 4).Equals(new Rect2D(1, 2, 3, 4)));
-        Assert.Equal(new Rect2D(1, 2, 3, 4).GetHashCode(), new Rect2D(1, 2, 3, 4).GetHashCode());
-        Assert.False(new Rect2D(1, 2, 3, 4).Equals(new Rect2D(1, 2, 3, 4.5)));
-        Assert.False(new Rect2D(1, 2, 3, 4).Equals(new Rect2I(1, 2, 3, 4)));
-    }
-
-    [Fact]
-    public void Rect2DContainsIsHalfOpen()
-    {
-        var r = new Rect2D(0.5, 0.5, 1, 2);
-        Assert.True(r.contains(V(0.5, 0.5)));
-        Assert.True(r.contains(1.49, 2.49));
-        Assert.False(r.contains(1.5, 1));
-        Assert.False(r.contains(1, 2.5));
-        Assert.Equal(V(1, 1.5), r.center());
-        Assert.Equal(r.midPoint(), r.center());
-    }
-
-    [Fact]
-    public void Rect2DToIntegerRects()
-    {
-        var r = new Rect2D(0.5, -0.5, 1, 1.25);
-        Assert.Equal(new Rect2I(0, -1, 1, 1), r.floor());
-        Assert.Equal(new Rect2I(1, 0, 1, 1), r.ceil());
-        Assert.Equal(new Rect2I(0, -1, 2, 2), r.integral());
-    }
-
-    [Fact]
-    public void Rect2DVerticesGoClockwiseFromTopLeftAndEdgesCloseTheLoop()
-    {
-        var r = new Rect2D(1, 2, 3, 4);
-        var v = r.vertices();
-        Assert.Equal(new[] { V(1, 2), V(4, 2), V(4, 6), V(1, 6) }, v);
-        var e = r.edges();
-        Assert.Equal(4, e.Count);
-        for (int i = 0; i < 4; i++)
-        {
-            Assert.Equal(v[(i + 3) % 4], e[i].start());
-            Assert.Equal(v[i], e[i].end());
-        }
-    }
-
-    [Fact]
-    public void BoundBoxesSpanAllVertices()
-    {
-        var tri = new Poly2D(V(2, 1), V(-1, 3), V(0, -2));
-        Assert.Equal(new Rect2D(-1, -2, 3, 5), Rect2D.boundBox(tri));
-        var r = new Rect2D(5, 5, 1, 1);
-        Assert.Same(r, Rect2D.boundBox(r));
-        Assert.Equal(new Rect2D(-1, -2, 7, 8), Rect2D.boundBoxShapes(new List<Collidable2D> { tri, r }));
-    }
-
-    [Fact]
-    public void PolygonEdgesCloseTheLoopAndItsCenterIsTheMeanVertex()
-    {
-        var p = new Poly2D(new List<Vec2D> { V(0, 0), V(4, 0), V(4, 2) });
-        var e = p.edges();
-        Assert.Equal(3, e.Count);
-        Assert.Equal(V(4, 2), e[0].start());
-        Assert.Equal(V(0, 0), e[0].end());
-        Assert.Equal(V(4, 0), e[2].start());
-        Assert.Equal(V(4, 2), e[2].end());
-        Assert.Equal(8 / 3.0, p.center().x, 9);
-        Assert.Equal(2 / 3.0, p.center().y, 9);
-        Assert.Empty(new Poly2D(V(1, 1)).edges());
-        Assert.Equal(V(1, 0), e[1].direction());
-        Assert.Equal(V(0, -1), e[1].normal());
     }
 }

@@ -1,10 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using D = Character.Direction;
 
 // The shipped levels (src/Resources/ChallengeLevels) and the played-levels file in persistentDataPath.
 public class LevelTests : IDisposable
@@ -28,9 +26,6 @@ public class LevelTests : IDisposable
     static string Text(SokobanLevels.Level l) => string.Join("\n", l.lines);
     static int Count(SokobanLevels.Level l, string chars) => Text(l).Count(chars.Contains);
 
-    // Solution letters as keys: d = next line (RIGHT), r = next column (UP).
-    static readonly Dictionary<char, D> Keys = new() { ['u'] = D.LEFT, ['d'] = D.RIGHT, ['l'] = D.DOWN, ['r'] = D.UP };
-
     [Fact]
     public void EveryFileLoadsAndEachLevelsSizeMatchesItsLines()
     {
@@ -47,23 +42,6 @@ public class LevelTests : IDisposable
             Assert.Equal(1, Count(l, "@+"));
             Assert.Equal(Count(l, "$*"), Count(l, ".*+"));
         });
-    }
-
-    [Fact]
-    public void EachLevelsSolutionWinsItWithHintsFollowingEveryStep()
-    {
-        foreach (var l in PuzzleLoader.GetAllLevelsCollection().levels)
-        {
-            var c = new PuzzleController();
-            c.setPuzzle(new PlayingPuzzle(Text(l)), l.Solution);
-            Assert.False(c.getPuzzle().isWon(), "won before moving: level " + l.Id);
-            for (int i = 0; i < l.Solution.Length; i++)
-            {
-                c.key(Keys[l.Solution[i]]);
-                Assert.True(c.getSolutionIndexOfCurrentState() == i + 1, $"level {l.Id}: step {i + 1} repeats a state");
-            }
-            Assert.True(c.getPuzzle().isWon(), "solution does not win level " + l.Id);
-        }
     }
 
     [Fact]

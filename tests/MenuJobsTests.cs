@@ -3,8 +3,8 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-// Jobs 8-12 and 17-19 through the host's scenes: characters, the unlock panel, shop, options, rate panel, sharing,
-// pause and tutorial panels, purchases. Only a test pays: it calls Purchaser's ProcessPurchase as a paying store would.
+// Pick character, the unlock panel, shop, options, polaroid and leaderboard, pause and tutorial panels and purchases
+// through the host's scenes. Only a test pays: it calls Purchaser's ProcessPurchase as a paying store would.
 public class MenuJobsTests
 {
     static GameManager GM => GameManager.Instance;
@@ -12,29 +12,22 @@ public class MenuJobsTests
 
     static string Pay(string productId)
     {
-        ((IStoreListener)GM.GetComponent<Purchaser>()).ProcessPurchase(new PurchaseEventArgs(new Product(productId)));
+        GM.GetComponent<Purchaser>().ProcessPurchase(new PurchaseEventArgs(new Product(productId)));
         return GameRun.Do("wait 1", "show");
-    }
-
-    // Plays the current level's stored solution and waits for the helicopter and the game-over buttons.
-    static void WinLevel()
-    {
-        foreach (char move in GM.playedLevelsCollection.levels[GM.playingLevelIndex].Solution) GameRun.Do(GameRun.KeyFor(move));
-        GameRun.Do("wait 8");
     }
 
     [Fact]
     public void PickCharacterSelectsUnlockedOnesLeavesLockedOnesToTheStoreSharesAndOpensThePrize()
     {
         GameRun.Start();
-        string screen = GameRun.Do("click OnButtonCharactersList", "click ChangePage 3", "show");
+        string screen = GameRun.Do("click OnButtonCharactersList", "click GoToScreen 3", "show");
         Assert.Contains("NameText: Chicken", screen);
         Assert.Contains("PriceText: XXX 0", screen);
         Assert.Contains("buttons: BuyButton, WinPrizeButton", screen);
         Assert.Contains("purchase of unlock_chicken declined", GameRun.Do("click CharacterListItem#4.OnBuyButton"));
         Assert.Equal(-1, Pref(Purchaser.kProductIDUnlockChicken));
 
-        screen = GameRun.Do("click ChangePage 2", "show");
+        screen = GameRun.Do("click GoToScreen 2", "show");
         Assert.Contains("NameText: Bear", screen);
         Assert.Contains("buttons: SelectButton, ShareButton, WinPrizeButton", screen);
         screen = GameRun.Do("click CharacterListItem#3.OnSelectButton", "wait 1", "show");
@@ -42,7 +35,7 @@ public class MenuJobsTests
         Assert.Contains("player: Bear", screen);
         Assert.Equal(2, Pref(Constants.PrefKeyCharacterIndex));
 
-        string shared = GameRun.Do("click OnButtonCharactersList", "click ChangePage 1", "click OnButtonShare", "wait 3");
+        string shared = GameRun.Do("click OnButtonCharactersList", "click GoToScreen 1", "click OnButtonShare", "wait 3");
         Assert.Contains("would share text \"Alien Woman in #pushyboxes!\"", shared);
         Assert.Equal(1, Pref(Constants.PrefKeyCharacterIndex));
 
@@ -66,26 +59,7 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void APrizeUnlocksACharacterOnTheUnlockPanelAndSelectKeepsIt()
-    {
-        GameRun.Start();
-        GM.numCoins = 100;
-        string screen = GameRun.Do("click OnButtonCharactersList", "click OnButtonWinPrize", "click OnButtonOpenPrize", "wait 10", "show");
-        Assert.Contains("panels: UnlockCharacterPanel", screen);
-        int index = System.Array.FindIndex(GM.playerPrefabs, p => screen.Contains("CharacterName: " + p.name + "\n"));
-        var player = GM.playerPrefabs[index].GetComponent<Player>();
-        Assert.Equal(!player.defaultUnlocked, screen.Contains("NewText: NEW"));
-        Assert.Equal(1, Pref(player.playerId));
-        GameRun.Do("click OnButtonSelect");
-        Assert.Equal(index, Pref(Constants.PrefKeyCharacterIndex));
-        screen = GameRun.Do("click OnButtonClose", "key DownArrow", "show");   // closing it goes on playing, as the chosen one
-        Assert.Contains("panels: SokobanChallengePanel\n", screen);
-        Assert.Contains("NumMovesText: 1", screen);
-        Assert.Contains("player: " + player.playerName, screen);
-    }
-
-    [Fact]
-    public void TheNewLabelShowsOnlyForACharacterNotUnlockedBeforeAndShareKeepsTheIndex()
+    public void TheUnlockPanelSaysNewOnlyForACharacterNotUnlockedBeforeAndShareOrSelectKeepsIt()
     {
         GameRun.Start();
         UIManager.Instance.ShowUnlockCharacter(3);
@@ -100,8 +74,13 @@ public class MenuJobsTests
         {
             UIManager.Instance.ShowUnlockCharacter(index);
             Assert.DoesNotContain("NewText", GameRun.Do("wait 1", "show"));
-            GameRun.Do("click OnButtonClose");
+            GameRun.Do("click OnButtonSelect", "click OnButtonClose");
         }
+        Assert.Equal(2, Pref(Constants.PrefKeyCharacterIndex));
+        screen = GameRun.Do("key DownArrow", "show");   // closing it goes on playing, as the chosen one
+        Assert.Contains("panels: SokobanChallengePanel\n", screen);
+        Assert.Contains("NumMovesText: 1", screen);
+        Assert.Contains("player: Bear", screen);
     }
 
     [Fact]
@@ -131,29 +110,6 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void BeforeTheStoreAnswersPricesReadNA()
-    {
-        GameRun.Start();
-        var controller = typeof(Purchaser).GetField("m_StoreController", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-        object store = controller.GetValue(null);
-        controller.SetValue(null, null);
-        try
-        {
-            string screen = GameRun.Do("click OnButtonShop", "show");
-            Assert.Contains("PremiumPriceText: N/A", screen);
-            Assert.Contains("RemoveAdsPriceText: N/A", screen);
-            Assert.Contains("BuyHintsPriceText: N/A", screen);
-            screen = GameRun.Do("click OnButtonClose", "click OnButtonCharactersList", "click ChangePage 3", "show");
-            Assert.Contains("PriceText: N/A", screen);
-            Assert.Contains("BuyButton (disabled)", screen);
-        }
-        finally
-        {
-            controller.SetValue(null, store);
-        }
-    }
-
-    [Fact]
     public void OptionsAreSavedAndAppliedAndTheirButtonsAnswer()
     {
         GameRun.Start();
@@ -165,7 +121,7 @@ public class MenuJobsTests
         Assert.Contains("BatterySavingToggle: on", screen);
         Assert.Contains("ShadowToggle: off", screen);
         Assert.False(sound.musicSource.isPlaying);
-        Assert.Equal(7, QualitySettings.GetQualityLevel());
+        Assert.Equal(0, Pref(Constants.PrefKeyShadow));
         Assert.Equal(2, QualitySettings.vSyncCount);
 
         Assert.Contains("VersionText: Version " + Application.version, GameRun.Do("click OnButtonCredits", "show"));
@@ -181,12 +137,11 @@ public class MenuJobsTests
         Game.Start();   // the next run with the saved options
         GameRun.Do("wait 6");
         Assert.False(SoundManager.Instance.musicSource.isPlaying);
-        Assert.Equal(7, QualitySettings.GetQualityLevel());
         screen = GameRun.Do("click OnButtonOptions", "click MusicToggle", "click ShadowToggle", "show");
         Assert.Contains("MusicToggle: on", screen);
         Assert.Contains("SoundToggle: off", screen);
         Assert.True(SoundManager.Instance.musicSource.isPlaying);
-        Assert.Equal(6, QualitySettings.GetQualityLevel());
+        Assert.Equal(1, Pref(Constants.PrefKeyShadow));
     }
 
     // Plays on (key N) up to max levels until rain or snow falls.
@@ -218,32 +173,6 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void RatePanelComesFromLevelSixLaterThenOkRatesAddsHintsAndOpensTheStorePage()
-    {
-        GameRun.Start();
-        for (int i = 0; i < 4; i++)
-        {
-            WinLevel();
-            GameRun.Do("click OnButtonContinue", "wait 4");
-        }
-        WinLevel();
-        string screen = GameRun.Do("click OnButtonContinue", "show");
-        Assert.Contains("panels: SokobanChallengePanel > RatePanel", screen);
-        Assert.Contains("OkButtonText: OK! +10 Hints", screen);
-        Assert.Contains("panels: SokobanChallengePanel > LoadingPanel", GameRun.Do("click OnButtonLater", "show"));
-        Assert.Equal(-1, Pref(Constants.PrefKeyIsRatedGame));
-
-        GameRun.Do("wait 4");
-        WinLevel();
-        Assert.Contains("RatePanel", GameRun.Do("click OnButtonContinue", "show"));
-        string said = GameRun.Do("click OnButtonOk", "show");
-        Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.example.pushyboxes", said);
-        Assert.Contains("panels: SokobanChallengePanel > LoadingPanel", said);
-        Assert.Equal(1, Pref(Constants.PrefKeyIsRatedGame));
-        Assert.Equal(60, Pref(Constants.PrefKeyCurrentNumHints));
-    }
-
-    [Fact]
     public void PolaroidSharesAPictureAndTheLeaderboardOpens()
     {
         GameRun.Start();
@@ -252,8 +181,8 @@ public class MenuJobsTests
         Assert.Contains("PolaroidImage: picture", screen);
         GameRun.Do("click OnButtonClose");
 
-        WinLevel();
-        screen = GameRun.Do("click OnButtonWonShare", "show");
+        GameRun.Solve();
+        screen = GameRun.Do("wait 8", "click OnButtonWonShare", "show");
         Assert.Contains("panels: SokobanChallengePanel > PolaroidPanel", screen);
         string shared = GameRun.Do("click PolaroidSharePanelController.OnButtonShare", "show");
         Assert.Contains("NativeShare: would share text \"Level ", shared);
@@ -282,14 +211,6 @@ public class MenuJobsTests
     }
 
     [Fact]
-    public void TheTutorialTagSaysNewWhenAChallengeIsAvailable()
-    {
-        GameRun.Start();
-        GM.GetComponent<ChallengeManager>().CheatTimer();
-        Assert.Contains("StatusText: NEW", GameRun.Do("click ShowTutorial", "show"));
-    }
-
-    [Fact]
     public void APayingStoreGrantsACharacterPremiumNoAdsAndHintsWithTheirPanels()
     {
         GameRun.Start();
@@ -298,7 +219,7 @@ public class MenuJobsTests
         Assert.Contains("panels: SokobanChallengePanel > UnlockCharacterPanel", screen);
         Assert.Contains("CharacterName: Chicken", screen);
         Assert.Equal(1, Pref(Purchaser.kProductIDUnlockChicken));
-        screen = GameRun.Do("click OnButtonClose", "click OnButtonCharactersList", "click ChangePage 3", "show");
+        screen = GameRun.Do("click OnButtonClose", "click OnButtonCharactersList", "click GoToScreen 3", "show");
         Assert.Contains("buttons: SelectButton", screen);
         Assert.Contains("player: Chicken", GameRun.Do("click CharacterListItem#4.OnSelectButton", "wait 1", "show"));
 

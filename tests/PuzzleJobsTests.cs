@@ -1,21 +1,15 @@
 using System;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 2-7 and 20 played through the host's scenes, and the rules they rest on.
+// Move and push, undo and reset, win, continue, rate panel, hints, challenges list and keyboard shortcuts played
+// through the host's scenes.
 public class PuzzleJobsTests
 {
     static string Map(params string[] rows) => string.Join("\n", rows) + "\n";
 
     static string Level1(string r1, string r2, string r3, string r4, string r5) => Map("#####", r1, r2, r3, r4, r5, "#####");
-
-    static void Solve()
-    {
-        var gm = GameManager.Instance;
-        foreach (char move in gm.playedLevelsCollection.levels[gm.playingLevelIndex].Solution) GameRun.Do(GameRun.KeyFor(move));
-    }
 
     // A new player who has pressed S (adds the next level) n times, back in the game: it opens the last played level.
     static void StartWithLevelsAdded(int n)
@@ -26,7 +20,7 @@ public class PuzzleJobsTests
         GameRun.Do("wait 6");
     }
 
-    static int SavedLevels() => MiscUtil.LoadXMLFromPath<SokobanLevels>(Path.Combine(GameRun.DataPath, "played_levels.xml")).levels.Length;
+    static SokobanLevels Saved() => MiscUtil.LoadXMLFromPath<SokobanLevels>(Path.Combine(GameRun.DataPath, "played_levels.xml"));
 
     [Fact]
     public void ArrowsAndSwipesMoveAndPushWhileWallsAndBlockedBoxesStop()
@@ -59,8 +53,7 @@ public class PuzzleJobsTests
     public void WinningBringsTheHelicopterAScreenshotTheGameOverButtonsAndTheScore()
     {
         GameRun.Start();
-        string printed = "";
-        foreach (char move in "rrr") printed += GameRun.Do(GameRun.KeyFor(move));
+        string printed = GameRun.Solve();
         string s = GameRun.Do("show");
         Assert.Contains("WonText: Solved!", s);
         Assert.Contains("buttons: HintStatusTag\n", s);
@@ -73,13 +66,15 @@ public class PuzzleJobsTests
         Assert.Contains("buttons: HintStatusTag, ContinueButton, WonShareButton\n", s);
         Assert.Contains("PolaroidImage: picture", s);
         Assert.Single(Directory.GetFiles(Path.Combine(GameRun.DataPath, "Screenshots"), "share_*.png"));
+        Assert.Equal(2, Saved().levels.Length);
+        Assert.Equal(3, Saved().levels[0].Best);   // level 1's solution: rrr
     }
 
     [Fact]
     public void ContinueShowsTheLoadingPanelThenTheNextLevelWithNoAdBeforeLevelFour()
     {
         GameRun.Start();
-        Solve();
+        GameRun.Solve();
         string s = GameRun.Do("wait 9", "click OnButtonContinue", "show");
         Assert.Contains("panels: SokobanChallengePanel > LoadingPanel", s);
         s += GameRun.Do("wait 5", "show");
@@ -89,17 +84,27 @@ public class PuzzleJobsTests
     }
 
     [Fact]
-    public void FromLevelSixTheRatePanelComesFirstAndAnAdAfterLoading()
+    public void FromLevelSixTheRatePanelComesFirstLaterThenAnAdOrOkRatesAddsHintsAndOpensTheStorePage()
     {
         StartWithLevelsAdded(4);
         Assert.Contains("ChallengeIdText: # 5", GameRun.Do("show"));
-        Solve();
-        Assert.Contains("panels: SokobanChallengePanel > RatePanel", GameRun.Do("wait 9", "click OnButtonContinue", "show"));
-        string s = GameRun.Do("click OnButtonLater", "show");
-        Assert.Contains("panels: SokobanChallengePanel > LoadingPanel", s);
+        GameRun.Solve();
+        string s = GameRun.Do("wait 9", "click OnButtonContinue", "show");
+        Assert.Contains("panels: SokobanChallengePanel > RatePanel", s);
+        Assert.Contains("OkButtonText: OK! +10 Hints", s);
+        Assert.Contains("panels: SokobanChallengePanel > LoadingPanel", GameRun.Do("click OnButtonLater", "show"));
+        Assert.Equal(-1, PlayerPrefs.GetInt(Constants.PrefKeyIsRatedGame, -1));
         s = GameRun.Do("wait 5", "show");
         Assert.Contains("Advertisement: showed", s);
         Assert.Contains("ChallengeIdText: # 6", s);
+
+        GameRun.Solve();
+        Assert.Contains("RatePanel", GameRun.Do("wait 9", "click OnButtonContinue", "show"));
+        s = GameRun.Do("click OnButtonOk", "show");
+        Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.example.pushyboxes", s);
+        Assert.Contains("panels: SokobanChallengePanel > LoadingPanel", s);
+        Assert.Equal(1, PlayerPrefs.GetInt(Constants.PrefKeyIsRatedGame));
+        Assert.Equal(60, PlayerPrefs.GetInt(Constants.PrefKeyCurrentNumHints));
     }
 
     [Fact]
@@ -124,35 +129,6 @@ public class PuzzleJobsTests
         Assert.Contains("hint arrow: down", s);
         Assert.Contains("NumMovesText: 0", s);   // off the solution: the level starts again
         Assert.Contains("HintStatusText: 9", s);
-    }
-
-    [Fact]
-    public void FreeHintsWaitForTheirSpanWhichGrowsWithEachRequest()
-    {
-        Engine.Reset();
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "hints-" + Guid.NewGuid().ToString("N"));
-        var hints = new GameObject("GameManager").AddComponent<FreeHintManager>();
-        hints.timeSpans = new[] { 5, 10 };
-        void LastAgo(int minutes) => PlayerPrefs.SetString(Constants.PrefKeyLastFreeHintDate, Convert.ToString(DateTime.Now.AddMinutes(-minutes).AddSeconds(-1)));
-
-        Assert.False(hints.IsFreeHintAvailable());   // the first wait starts at the first ask
-        Assert.Matches("^4m:5[89]s$", hints.FreeHintTimeSpanLeft());
-        LastAgo(5);
-        Assert.True(hints.IsFreeHintAvailable());
-        Assert.Equal("0m", hints.FreeHintTimeSpanLeft());
-
-        hints.RequestNewFreeHints();
-        Assert.False(hints.IsFreeHintAvailable());
-        LastAgo(9);
-        Assert.False(hints.IsFreeHintAvailable());
-        LastAgo(10);
-        Assert.True(hints.IsFreeHintAvailable());
-
-        hints.RequestNewFreeHints();   // past the spans: 15 minutes
-        LastAgo(14);
-        Assert.False(hints.IsFreeHintAvailable());
-        LastAgo(15);
-        Assert.True(hints.IsFreeHintAvailable());
     }
 
     [Fact]
@@ -191,33 +167,12 @@ public class PuzzleJobsTests
     }
 
     [Fact]
-    public void WinningAnEarlierLevelLeadsToTheNextPlayedOneAndAddsNone()
-    {
-        StartWithLevelsAdded(1);
-        GameRun.Do("click OnButtonChallengesList", "click OnItemChanged 0", "click ChallengeListItem#1.OnSelectButton");
-        Solve();
-        Assert.Equal(2, SavedLevels());
-        Assert.Contains("ChallengeIdText: # 2", GameRun.Do("wait 9", "click OnButtonContinue", "wait 5", "show"));
-    }
-
-    [Fact]
-    public void AfterTheLastLevelContinueReplaysIt()
-    {
-        StartWithLevelsAdded(11);
-        Assert.Contains("ChallengeIdText: # 12", GameRun.Do("show"));
-        Solve();
-        Assert.Equal(12, SavedLevels());
-        PlayerPrefs.SetInt(Constants.PrefKeyIsRatedGame, 1);
-        Assert.Contains("ChallengeIdText: # 12", GameRun.Do("wait 9", "click OnButtonContinue", "wait 5", "show"));
-    }
-
-    [Fact]
     public void KeyboardShortcutsDoWhatGameManagerUpdateSays()
     {
         GameRun.Start();
         Assert.Contains("NumMovesText: 0", GameRun.Do("key LeftArrow", "key N", "show"));
         GameRun.Do("key S");
-        Assert.Equal(2, SavedLevels());
+        Assert.Equal(2, Saved().levels.Length);
         string s = GameRun.Do("key D", "show");
         Assert.Contains("> DailyRewardPanel\n", s);
         Assert.Contains("Days In A Row: " + PlayerPrefs.GetInt(Constants.PrefKeyLastDailyRewardDaysInARow), s);

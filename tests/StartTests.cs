@@ -1,11 +1,9 @@
-using System.IO;
-using System.Linq;
 using Xunit;
 
 public class StartTests
 {
     [Fact]
-    public void FirstLevelOpensAndItsSolutionWinsIt()
+    public void FirstLevelOpensWithNoMovesAndNoBestYet()
     {
         GameRun.Start();
         string screen = GameRun.Do("show");
@@ -15,17 +13,5 @@ public class StartTests
         Assert.Contains("BestNumMovesText: ...", screen);
         Assert.Contains("@", screen);
         Assert.DoesNotContain("coins:", screen);
-
-        var level = GameManager.Instance.playedLevelsCollection.levels[0];
-        foreach (char move in level.Solution)
-        {
-            GameRun.Do(GameRun.KeyFor(move));
-        }
-        screen = GameRun.Do("wait 1", "show");
-        Assert.Contains("WonText:", screen);
-
-        var saved = MiscUtil.LoadXMLFromPath<SokobanLevels>(Path.Combine(GameRun.DataPath, "played_levels.xml"));
-        Assert.Equal(2, saved.levels.Length);
-        Assert.Equal(level.Solution.Length, saved.levels[0].Best);
     }
 }

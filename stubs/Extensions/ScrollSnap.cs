@@ -11,7 +11,6 @@ namespace UnityEngine.UI.Extensions
         public int StartingScreen;
         [SerializeField] SelectionPageChangedEvent m_OnSelectionPageChangedEvent = new SelectionPageChangedEvent();
         [SerializeField] SelectionChangeEndEvent m_OnSelectionChangeEndEvent = new SelectionChangeEndEvent();
-        int _currentPage;
         bool _started;
 
         public SelectionPageChangedEvent OnSelectionPageChangedEvent
@@ -26,8 +25,6 @@ namespace UnityEngine.UI.Extensions
             set { m_OnSelectionChangeEndEvent = value; }
         }
 
-        public int CurrentPage { get { return _currentPage; } }
-
         // The starting screen is taken in the first Update, after every Start of that frame has set it.
         void Update()
         {
@@ -40,12 +37,9 @@ namespace UnityEngine.UI.Extensions
         public void GoToScreen(int screenIndex)
         {
             if (screenIndex < 0 || screenIndex >= ScrollSnap.Pages(this)) return;
-            _currentPage = screenIndex;
             OnSelectionPageChangedEvent.Invoke(screenIndex);
             OnSelectionChangeEndEvent.Invoke(screenIndex);
         }
-
-        public void ChangePage(int page) { GoToScreen(page); }
     }
 
     public class HorizontalScrollSnap : ScrollSnapBase { }
@@ -55,8 +49,6 @@ namespace UnityEngine.UI.Extensions
         public delegate void PageSnapChange(int page);
         public event PageSnapChange onPageChange;
         int _page;
-
-        public int CurrentPage() { return _page; }
 
         public void ChangePage(int page)
         {

@@ -9,14 +9,11 @@ using Object = UnityEngine.Object;
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public enum LoopType { Restart, Yoyo, Incremental }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum LoopType { Restart, Yoyo }
+    public enum RotateMode { Fast, WorldAxisAdd, LocalAxisAdd }
     public enum Ease
     {
-        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
-        InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, InOutExpo,
-        InCirc, OutCirc, InOutCirc, InElastic, OutElastic, InOutElastic, InBack, OutBack, InOutBack,
-        InBounce, OutBounce, InOutBounce
+        Linear = 1, InQuad = 5, OutQuad = 6, OutQuart = 12, InExpo = 17, InOutElastic = 25, InBack = 26, OutBack = 27, InOutBack = 28
     }
 
     public static class DOTween
@@ -239,17 +236,14 @@ namespace DG.Tweening
             return t < 0.5f ? In(f, 2 * t, true) / 2 : 0.5f + Out(f, 2 * t - 1, true) / 2;
         }
 
-        // families: 0 Sine, 1 Quad, 2 Cubic, 3 Quart, 4 Quint, 5 Expo, 6 Circ, 7 Elastic, 8 Back, 9 Bounce
+        // families used: 1 Quad, 3 Quart, 5 Expo, 7 Elastic, 8 Back
         static float In(int f, float t, bool inOut)
         {
             switch (f)
             {
-                case 0: return 1 - MathF.Cos(t * MathF.PI / 2);
                 case 5: return t == 0 ? 0 : MathF.Pow(2, 10 * (t - 1));
-                case 6: return 1 - MathF.Sqrt(1 - t * t);
                 case 7: return t <= 0 || t >= 1 ? t : -(S * MathF.Pow(2, 10 * (t - 1)) * Wave(t - 1, inOut));
                 case 8: float s = inOut ? S * 1.525f : S; return t * t * ((s + 1) * t - s);
-                case 9: return 1 - Out(9, 1 - t, false);
                 default: return MathF.Pow(t, f + 1);
             }
         }
@@ -257,12 +251,7 @@ namespace DG.Tweening
         static float Out(int f, float t, bool inOut)
         {
             if (f == 7) return t <= 0 || t >= 1 ? t : S * MathF.Pow(2, -10 * t) * Wave(t, inOut) + 1;
-            if (f != 9) return 1 - In(f, 1 - t, inOut);
-            const float k = 7.5625f, d = 2.75f;
-            if (t < 1 / d) return k * t * t;
-            if (t < 2 / d) return k * (t -= 1.5f / d) * t + 0.75f;
-            if (t < 2.5f / d) return k * (t -= 2.25f / d) * t + 0.9375f;
-            return k * (t -= 2.625f / d) * t + 0.984375f;
+            return 1 - In(f, 1 - t, inOut);
         }
 
         static float Wave(float t, bool inOut)

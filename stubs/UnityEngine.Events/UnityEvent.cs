@@ -22,8 +22,6 @@ namespace UnityEngine.Events
         [SerializeField] internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
         [NonSerialized] List<Delegate> m_Calls;
 
-        public void RemoveAllListeners() { m_Calls = null; }
-
         protected void AddCall(Delegate call) { (m_Calls ??= new List<Delegate>()).Add(call); }
 
         protected void RemoveCall(Delegate call) { m_Calls?.RemoveAll(c => c.Equals(call)); }

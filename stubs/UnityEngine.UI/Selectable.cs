@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI Selectable, Button and Toggle (no pointer events): interactable, onClick, isOn.
+// Stand-in for Unity's UnityEngine.UI Selectable, Button and Toggle (no pointer events): interactable, isOn.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -10,9 +10,6 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        [System.Serializable] public class ButtonClickedEvent : UnityEvent { }
-
-        public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
     public class Toggle : Selectable

@@ -43,7 +43,6 @@ namespace UnityEngine
             Input.touchQueue.Enqueue(new[] { new Touch { position = from, phase = TouchPhase.Began, tapCount = 1 } });
             Input.touchQueue.Enqueue(new[] { new Touch { position = to, deltaPosition = to - from, phase = TouchPhase.Ended, tapCount = 1 } });
         }
-        public static void Click(Vector2 screenPos) { Input.pendingMouse = screenPos; Input.pendingClick = true; }
 
         public static void Reset()
         {
@@ -313,8 +312,6 @@ namespace UnityEngine
         {
             foreach (var v in invokes) if (ReferenceEquals(v.mb, mb) && (name == null || v.name == name)) v.done = true;
         }
-        internal static bool IsInvoking(MonoBehaviour mb, string name) =>
-            invokes.Exists(v => !v.done && ReferenceEquals(v.mb, mb) && (name == null || v.name == name));
 
         // Messages: found by name on the type and its bases (private too), cached per type; exceptions are logged as Unity does.
         static readonly Dictionary<(Type, string), (MethodInfo m, bool arg)> msgs = new();

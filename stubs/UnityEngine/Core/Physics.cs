@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0, Impulse = 1, Acceleration = 5 }
 
     public class Rigidbody : Component
     {
@@ -14,10 +14,7 @@ namespace UnityEngine
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
         public float mass { get; set; } = 1f;
-
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { if (!isKinematic) velocity += Delta(force, mode); }
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { if (!isKinematic) angularVelocity += Delta(torque, mode); }
-        public void MovePosition(Vector3 position) => transform.position = position;
 
         Vector3 Delta(Vector3 f, ForceMode mode) => mode switch
         {
@@ -67,22 +64,10 @@ namespace UnityEngine
         internal override Vector3 Half(Vector3 scale) => Vector3.Scale(size, scale) * 0.5f;
     }
 
-    public class SphereCollider : Collider
-    {
-        Vector3 c;
-        float r = 0.5f;
-        public Vector3 center { get => c; set { c = value; boxAt = -1; } }
-        public float radius { get => r; set { r = value; boxAt = -1; } }
-        internal override Vector3 Center => center;
-        internal override Vector3 Half(Vector3 scale) => Vector3.one * (radius * Math.Max(scale.x, Math.Max(scale.y, scale.z)));
-    }
-
     public class Collision
     {
         internal Collision(Collider other) => collider = other;
         public Collider collider { get; }
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
     }
 
     public struct Ray

@@ -21,8 +21,7 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
+        OSXPlayer = 1, IPhonePlayer = 8, LinuxPlayer = 13
     }
 
     public static class Application
@@ -52,7 +51,6 @@ namespace UnityEngine
         static int level;
         public static int vSyncCount { get; set; } = 1;
         public static void SetQualityLevel(int index, bool applyExpensiveChanges = true) => level = index;
-        public static int GetQualityLevel() => level;
     }
 
     public static class Debug
@@ -90,8 +88,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => D.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetString(string key, string value) => D[key] = value;
         public static bool HasKey(string key) => D.ContainsKey(key);
-        public static void DeleteKey(string key) => D.Remove(key);
-        public static void DeleteAll() => D.Clear();
         public static void Save() =>
             new XDocument(new XElement("unity_prefs", D.Select(kv => new XElement("pref", new XAttribute("name", kv.Key),
                 new XAttribute("type", kv.Value is int ? "int" : "string"), kv.Value))))
@@ -100,7 +96,6 @@ namespace UnityEngine
 
     public static class Resources
     {
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -117,9 +112,7 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset(string text) => data = Encoding.UTF8.GetBytes(text);
         internal TextAsset(byte[] bytes) => data = bytes;
-        public byte[] bytes => data;
         public string text => new StreamReader(new MemoryStream(data)).ReadToEnd();
         public override string ToString() => text;
     }

@@ -17,7 +17,6 @@ namespace UnityEngine.SceneManagement
         internal static Scene active;
 
         public static void RegisterScene(int buildIndex, string name, Action build) => scenes[buildIndex] = (name, build);
-        public static Scene GetActiveScene() => active;
         public static void LoadScene(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex);
 
         // At the end of the current frame, or at once outside a frame.

@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random();
 
-        public static void InitState(int seed) => rng = new System.Random(seed);
-
         // 0..1 with both ends included, as Unity's.
         public static float value => rng.Next(16777217) / 16777216f;
 
@@ -35,18 +33,6 @@ namespace UnityEngine
                 {
                     var v = insideUnitSphere;
                     if (v.sqrMagnitude > 1e-6f) return v.normalized;
-                }
-            }
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                while (true)
-                {
-                    var v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-                    if (v.sqrMagnitude <= 1f) return v;
                 }
             }
         }

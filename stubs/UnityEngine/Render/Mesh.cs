@@ -9,11 +9,5 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh sharedMesh;
-
-        public Mesh mesh
-        {
-            get { if (sharedMesh == null) sharedMesh = new Mesh(); return sharedMesh; }
-            set { sharedMesh = value; }
-        }
     }
 }

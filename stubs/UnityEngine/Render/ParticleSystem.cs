@@ -35,8 +35,6 @@ namespace UnityEngine
             m_StartTime = Time.time;
         }
 
-        public void Stop() { m_Playing = false; }
-
         public bool IsAlive(bool withChildren = true)
         {
             if (!withChildren) return isPlaying;
