@@ -157,7 +157,7 @@ public static class Commands
                 o.AppendLine("  " + r.gameObject.name + ": picture");
         }
         if (ui != null && ui.coinStat.activeInHierarchy) o.AppendLine("coins: " + ui.numCoinsText.text);
-        if (ui != null && ui.scoreStat.activeInHierarchy) o.AppendLine("score: " + ui.scoreText.text + ", best " + ui.bestScoreText.text);
+        if (ui != null && ui.scoreStat.activeInHierarchy) o.AppendLine("score: " + ui.scoreText.text);
         var wm = Object.FindObjectOfType(typeof(WeatherManager)) as WeatherManager;
         foreach (var w in wm == null ? new GameObject[0] : new[] { wm.rainParticlePrefab, wm.snowParticlePrefab })
         {
