@@ -159,10 +159,8 @@ public static class Commands
         if (ui != null && ui.coinStat.activeInHierarchy) o.AppendLine("coins: " + ui.numCoinsText.text);
         if (ui != null && ui.scoreStat.activeInHierarchy) o.AppendLine("score: " + ui.scoreText.text);
         var wm = Object.FindObjectOfType(typeof(WeatherManager)) as WeatherManager;
-        foreach (var w in wm == null ? new GameObject[0] : new[] { wm.rainParticlePrefab, wm.snowParticlePrefab })
-        {
-            if (GameObject.Find(w.name) != null) o.AppendLine("weather: " + (w == wm.rainParticlePrefab ? "rain" : "snow"));
-        }
+        if (wm != null && GameObject.Find(wm.rainParticlePrefab.name) != null) o.AppendLine("weather: rain");
+        if (wm != null && GameObject.Find(wm.snowParticlePrefab.name) != null) o.AppendLine("weather: snow");
         var gm = Object.FindObjectOfType(typeof(GameManager)) as GameManager;
         if (gm == null) return o.ToString();
         foreach (var m in gm.GetComponents<MapManager>())
