@@ -41,7 +41,7 @@ public class Bird : MonoBehaviour {
         bool flyHorizontal = Random.value > 0.5f ? true : false;
         if (flyHorizontal) {
             Vector3 left = new Vector3(randomCoord.x, flyHeight, Random.Range(randomCoord.y, randomCoord.y + randomCoord.height));
-            Vector3 right = new Vector3(randomCoord.x + randomCoord.width, flyHeight, randomCoord.y + randomCoord.height - Random.Range(randomCoord.y, randomCoord.y + randomCoord.height));
+            Vector3 right = new Vector3(randomCoord.x + randomCoord.width, flyHeight, randomCoord.y + randomCoord.y + randomCoord.height - Random.Range(randomCoord.y, randomCoord.y + randomCoord.height));
 
             bool fromLeft = Random.value > 0.5f ? true : false;
             if (fromLeft) {
@@ -53,7 +53,7 @@ public class Bird : MonoBehaviour {
             }
         } else {
             Vector3 down = new Vector3(Random.Range(randomCoord.x, randomCoord.x + randomCoord.width), flyHeight, randomCoord.y);
-            Vector3 up =   new Vector3(randomCoord.x + randomCoord.width - Random.Range(randomCoord.x, randomCoord.x + randomCoord.width), flyHeight, randomCoord.y + randomCoord.height);
+            Vector3 up =   new Vector3(randomCoord.x + randomCoord.x + randomCoord.width - Random.Range(randomCoord.x, randomCoord.x + randomCoord.width), flyHeight, randomCoord.y + randomCoord.height);
 
             bool fromBottom = Random.value > 0.5f ? true : false;
             if (fromBottom) {

@@ -17,8 +17,11 @@ public class Blink : MonoBehaviour
 
     public void StartBlinking()
     {
-        // Each call starts a new coroutine and overwrites the handle, so only the latest can be
-        // stopped.
+        // A blink already running is stopped first, so that StopBlinking stops the only one.
+        if (blinkCoroutine != null)
+        {
+            StopCoroutine(blinkCoroutine);
+        }
         blinkCoroutine = StartCoroutine(DoBlink());
     }
 

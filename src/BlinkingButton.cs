@@ -39,9 +39,8 @@ public class BlinkingButton : MonoBehaviour
         if (!isBlinking && isActiveAndEnabled)
         {
             blinkCoroutine = StartCoroutine(DoBlink());
+            isBlinking = true;
         }
-
-        isBlinking = true;
     }
 
     public void StopBlinking()

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class ChallengeManager : MonoBehaviour
 {
@@ -29,7 +30,7 @@ public class ChallengeManager : MonoBehaviour
     {
         DateTime now = UnbiasedTime.Instance.Now();
         DateTime yesterday = now.AddDays(-1);
-        PlayerPrefs.SetString(Constants.PrefKeyLastFinishedChallengeDate, Convert.ToString(yesterday));
+        PlayerPrefs.SetString(Constants.PrefKeyLastFinishedChallengeDate, Convert.ToString(yesterday, CultureInfo.InvariantCulture));
         PlayerPrefs.Save();
     }
 
@@ -42,9 +43,10 @@ public class ChallengeManager : MonoBehaviour
             DateTime lastFinishedChallengeDate = LastFinishedChallengeDate();
             DateTime nextChallengeFinally = lastFinishedChallengeDate.AddMinutes(MinutesRequiredForNextChallenge());
             TimeSpan span = nextChallengeFinally.Subtract(now);
-            if (span.Hours > 0)
+            if (span.TotalHours >= 1)
             {
-                result = string.Format("{0}h {1}m", span.Hours, span.Minutes + 1);
+                span = span.Add(TimeSpan.FromMinutes(1));
+                result = string.Format("{0}h {1}m", (int)span.TotalHours, span.Minutes);
             }
             else
             {
@@ -70,7 +72,7 @@ public class ChallengeManager : MonoBehaviour
     public void ConsumeChallenge()
     {
         DateTime now = UnbiasedTime.Instance.Now();
-        PlayerPrefs.SetString(Constants.PrefKeyLastFinishedChallengeDate, Convert.ToString(now));
+        PlayerPrefs.SetString(Constants.PrefKeyLastFinishedChallengeDate, Convert.ToString(now, CultureInfo.InvariantCulture));
         PlayerPrefs.Save();
         PuzzleLoader.LoadNextSokobanLevel();
         int numFinishedChallenges = PuzzleLoader.GetFinishedLevelsCollection().levels.Length;
@@ -90,7 +92,7 @@ public class ChallengeManager : MonoBehaviour
             // default
             result = UnityEngine.Random.Range(minRewardValue, maxRewardValue);
             // round to 5
-            result = Mathf.RoundToInt(result / 5) * 5;
+            result = Mathf.RoundToInt(result / 5f) * 5;
         }
         return result;
     }
@@ -114,10 +116,10 @@ public class ChallengeManager : MonoBehaviour
     {
         if (PlayerPrefs.HasKey(Constants.PrefKeyLastFinishedChallengeDate))
         {
-            return Convert.ToDateTime(PlayerPrefs.GetString(Constants.PrefKeyLastFinishedChallengeDate));
+            return Convert.ToDateTime(PlayerPrefs.GetString(Constants.PrefKeyLastFinishedChallengeDate), CultureInfo.InvariantCulture);
         }
         DateTime now = UnbiasedTime.Instance.Now();
-        PlayerPrefs.SetString(Constants.PrefKeyLastFinishedChallengeDate, Convert.ToString(now));
+        PlayerPrefs.SetString(Constants.PrefKeyLastFinishedChallengeDate, Convert.ToString(now, CultureInfo.InvariantCulture));
         PlayerPrefs.Save();
         return now;
     }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class DailyRewardManager : MonoBehaviour
 {
@@ -54,7 +55,7 @@ public class DailyRewardManager : MonoBehaviour
             DateTime now = UnbiasedTime.Instance.Now();
             int record = CurrentDaysInARow();
             PlayerPrefs.SetInt(Constants.PrefKeyLastDailyRewardDaysInARow, record);
-            PlayerPrefs.SetString(Constants.PrefKeyLastReceivedDailyRewardDate, Convert.ToString(now));
+            PlayerPrefs.SetString(Constants.PrefKeyLastReceivedDailyRewardDate, Convert.ToString(now, CultureInfo.InvariantCulture));
             PlayerPrefs.Save();
         }
     }
@@ -102,10 +103,10 @@ public class DailyRewardManager : MonoBehaviour
     {
         if (PlayerPrefs.HasKey(Constants.PrefKeyLastReceivedDailyRewardDate))
         {
-            return Convert.ToDateTime(PlayerPrefs.GetString(Constants.PrefKeyLastReceivedDailyRewardDate));
+            return Convert.ToDateTime(PlayerPrefs.GetString(Constants.PrefKeyLastReceivedDailyRewardDate), CultureInfo.InvariantCulture);
         }
         DateTime now = UnbiasedTime.Instance.Now();
-        PlayerPrefs.SetString(Constants.PrefKeyLastReceivedDailyRewardDate, Convert.ToString(now));
+        PlayerPrefs.SetString(Constants.PrefKeyLastReceivedDailyRewardDate, Convert.ToString(now, CultureInfo.InvariantCulture));
         PlayerPrefs.Save();
         return now;
     }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 
 public class FreeHintManager : MonoBehaviour
@@ -29,9 +30,10 @@ public class FreeHintManager : MonoBehaviour
             DateTime lastFreeHintDate = LastFreeHintDate();
             DateTime nextFreeHintFinally = lastFreeHintDate.AddMinutes(MinutesRequiredForNextFreeHint());
             TimeSpan span = nextFreeHintFinally.Subtract(now);
-            if (span.Hours > 0)
+            if (span.TotalHours >= 1)
             {
-                result = string.Format("{0}h:{1}m", span.Hours, span.Minutes + 1);
+                span = span.Add(TimeSpan.FromMinutes(1));
+                result = string.Format("{0}h:{1}m", (int)span.TotalHours, span.Minutes);
             }
             else
             {
@@ -47,7 +49,7 @@ public class FreeHintManager : MonoBehaviour
         int lastHintSpanIndex = PlayerPrefs.GetInt(Constants.PrefKeyLastHintSpanIndex, 0);
         PlayerPrefs.SetInt(Constants.PrefKeyLastHintSpanIndex, lastHintSpanIndex + 1);
         DateTime lastFreeHintDate = UnbiasedTime.Instance.Now();
-        PlayerPrefs.SetString(Constants.PrefKeyLastFreeHintDate, Convert.ToString(lastFreeHintDate));
+        PlayerPrefs.SetString(Constants.PrefKeyLastFreeHintDate, Convert.ToString(lastFreeHintDate, CultureInfo.InvariantCulture));
         PlayerPrefs.Save();
     }
 
@@ -70,10 +72,10 @@ public class FreeHintManager : MonoBehaviour
     {
         if (PlayerPrefs.HasKey(Constants.PrefKeyLastFreeHintDate))
         {
-            return Convert.ToDateTime(PlayerPrefs.GetString(Constants.PrefKeyLastFreeHintDate));
+            return Convert.ToDateTime(PlayerPrefs.GetString(Constants.PrefKeyLastFreeHintDate), CultureInfo.InvariantCulture);
         }
         DateTime now = UnbiasedTime.Instance.Now();
-        PlayerPrefs.SetString(Constants.PrefKeyLastFreeHintDate, Convert.ToString(now));
+        PlayerPrefs.SetString(Constants.PrefKeyLastFreeHintDate, Convert.ToString(now, CultureInfo.InvariantCulture));
         PlayerPrefs.Save();
         return now;
     }

@@ -55,6 +55,7 @@ public class GameOver1PanelController : MonoBehaviour
             // deduct the num of coins
             Singleton<GameManager>.Instance.numCoins -= numCoinsToRevive;
             Singleton<UIManager>.Instance.UpdateCoinScore();
+            Singleton<GameManager>.Instance.NextGame();
         }
         else
         {
@@ -106,6 +107,7 @@ public class GameOver1PanelController : MonoBehaviour
         {
             case ShowResult.Finished:
                 Debug.Log("Video completed. Offer a reward to the player.");
+                Singleton<GameManager>.Instance.NextGame();
                 break;
             case ShowResult.Skipped:
                 Debug.LogWarning("Video was skipped.");

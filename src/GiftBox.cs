@@ -10,6 +10,7 @@ public class GiftBox : MonoBehaviour
 
     private bool isTouchedGround;
     private bool isOpened;
+    private Sequence jumpSequence;
 
     void Start()
     {
@@ -39,7 +40,13 @@ public class GiftBox : MonoBehaviour
             sequence.Append(transform.DOLocalJump(transform.localPosition, 1f, 1, 0.2f));
             sequence.AppendCallback(() => Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.jumpSound));
             isTouchedGround = true;
+            jumpSequence = sequence;
         }
+    }
+
+    void OnDestroy()
+    {
+        jumpSequence.Kill();
     }
 
     void OnMouseDown()
@@ -53,6 +60,11 @@ public class GiftBox : MonoBehaviour
 
     public void OpenGiftBox()
     {
+        if (isOpened)
+        {
+            return;
+        }
+        isOpened = true;
         Sequence sequence = DOTween.Sequence();
         sequence.AppendCallback(() => EventManager.TriggerEvent("TouchedGiftBox"));
         sequence.AppendCallback(() => Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.shakeSound));

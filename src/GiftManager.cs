@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class GiftManager : MonoBehaviour {
 
@@ -29,8 +30,9 @@ public class GiftManager : MonoBehaviour {
             DateTime availableDateTime = lastFreeGiftDate.AddMinutes(MinutesRequiredForNextFreeGift());
             TimeSpan span = availableDateTime.Subtract(now);
             
-            if (span.Hours > 0) {
-                ret = string.Format("{0}h {1}m", span.Hours, span.Minutes + 1);
+            if (span.TotalHours >= 1) {
+                span = span.Add(TimeSpan.FromMinutes(1));
+                ret = string.Format("{0}h {1}m", (int)span.TotalHours, span.Minutes);
             } else {
                 ret = string.Format("{0}m", span.Minutes);
             }
@@ -52,7 +54,7 @@ public class GiftManager : MonoBehaviour {
             PlayerPrefs.SetInt(Constants.PrefKeyLastFreeGiftSpanIndex, lastSpanIndex + 1);
             // set the date to now for last free gift received
             DateTime now = UnbiasedTime.Instance.Now();
-            PlayerPrefs.SetString(Constants.PrefKeyLastReceivedFreeGiftDate, Convert.ToString(now));
+            PlayerPrefs.SetString(Constants.PrefKeyLastReceivedFreeGiftDate, Convert.ToString(now, CultureInfo.InvariantCulture));
             PlayerPrefs.Save();
         }
     }
@@ -83,10 +85,10 @@ public class GiftManager : MonoBehaviour {
     // utility function
     private DateTime LastReceivedFreeGiftDate() {
         if (PlayerPrefs.HasKey(Constants.PrefKeyLastReceivedFreeGiftDate)) {
-            return Convert.ToDateTime(PlayerPrefs.GetString(Constants.PrefKeyLastReceivedFreeGiftDate));
+            return Convert.ToDateTime(PlayerPrefs.GetString(Constants.PrefKeyLastReceivedFreeGiftDate), CultureInfo.InvariantCulture);
         } else {
             DateTime now = UnbiasedTime.Instance.Now();
-            PlayerPrefs.SetString(Constants.PrefKeyLastReceivedFreeGiftDate, Convert.ToString(now));
+            PlayerPrefs.SetString(Constants.PrefKeyLastReceivedFreeGiftDate, Convert.ToString(now, CultureInfo.InvariantCulture));
             PlayerPrefs.Save();
             return now;
         }

@@ -81,6 +81,10 @@ public class Helicopter : Plane
 
     private void OnArrivedDroppingPoint()
     {
+        if (cargo == null)
+        {
+            return;
+        }
         DropCargo();
         ContinueFlyToEnd();
     }
@@ -129,6 +133,10 @@ public class Helicopter : Plane
 
     private void OnArrivedPickingUp()
     {
+        if (passenger == null)
+        {
+            return;
+        }
         PickupCustomer();
     }
 
@@ -151,6 +159,10 @@ public class Helicopter : Plane
 
     private void OnCompletedPickingUp()
     {
+        if (passenger == null)
+        {
+            return;
+        }
         ContinueFlyToEnd();
     }
 

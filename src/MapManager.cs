@@ -157,6 +157,7 @@ public class MapManager : MonoBehaviour {
         GameObject pathBackground = GameObject.CreatePrimitive(PrimitiveType.Cube);
         pathBackground.layer = 12;
         pathBackground.transform.SetParent(parent);
+        pathBackground.GetComponent<MeshRenderer>().material = pathBackgroundMat;
         pathBackground.GetComponent<MeshRenderer>().enabled = false;
         pathBackground.transform.localPosition = new Vector3((rows - 1) * cellSize / 2f, -1f, (cols - 1) * cellSize / 2f);
         pathBackground.transform.localScale = new Vector3((rows + 2 * borderRows) * cellSize, 2, (cols + 2 * borderCols) * cellSize);

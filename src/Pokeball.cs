@@ -36,6 +36,11 @@ public class Pokeball : MonoBehaviour
 
     public void OpenPokeball()
     {
+        if (isOpened)
+        {
+            return;
+        }
+        isOpened = true;
         DOTween.KillAll();
         Sequence sequence = DOTween.Sequence();
         sequence.AppendCallback(() => EventManager.TriggerEvent("TouchedPokeball"));

@@ -32,6 +32,7 @@ public class PolaroidSharePanelController : MonoBehaviour {
 
         GameManager.Instance.GetComponent<NativeShare>().Share(text, imagePath, url, string.Empty);
         UIManager.Instance.ClosePolaroidShare();
+        GameManager.Instance.ShowAdmobBannerAd();
 
         SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonClickSound);
     }

@@ -113,6 +113,8 @@ public class PuzzleController {
 
             if (equals) {
                 historyStates.Pop();
+            } else {
+                historyStates.Push(new PuzzleState(boxPos, oldPlayerPos));
             }
 
         } else {

@@ -30,8 +30,8 @@ public class PuzzleState {
 
         PuzzleState otherState = (PuzzleState)other;
 
-        if (this.GetHashCode() == otherState.GetHashCode()) {
-            return true;
+        if (this.GetHashCode() != otherState.GetHashCode()) {
+            return false;
         }
 
         bool equals = true;

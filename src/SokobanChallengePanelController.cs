@@ -12,6 +12,7 @@ public class SokobanChallengePanelController : MonoBehaviour {
     public GameObject handImage;
     public GameObject tapImage;
     Sequence actionsSequence;
+    Sequence polaroidJumpSequence;
 
     public GameObject menuButtons;
     public GameObject functionButtons;
@@ -84,6 +85,7 @@ public class SokobanChallengePanelController : MonoBehaviour {
 
     void OnDestroy() {
         actionsSequence.Kill();
+        polaroidJumpSequence.Kill();
     }
 
 
@@ -259,7 +261,7 @@ public class SokobanChallengePanelController : MonoBehaviour {
                 .From()
                 .SetEase(Ease.InOutBack));
             sequence.AppendCallback(() => {
-                polaroid.transform.DOJump(polaroid.transform.position, 4f, 3, 0.5f)
+                polaroidJumpSequence = polaroid.transform.DOJump(polaroid.transform.position, 4f, 3, 0.5f)
                     .SetDelay(2f)
                     .SetLoops(-1);
             });

@@ -272,11 +272,11 @@ public class SokobanMapManager : MapManager
             {
                 Vector3 destinationPos = new Vector3(puzzle.getBoxPositions()[i].x * cellSize, 0, puzzle.getBoxPositions()[i].y * cellSize);
                 boxes[i].transform.DOLocalMove(destinationPos, delay);
+            }
 
-                if (puzzleController.isAnyBoxesMoved())
-                {
-                    Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.dragBoxSound);
-                }
+            if (puzzleController.isAnyBoxesMoved())
+            {
+                Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.dragBoxSound);
             }
         }
         else

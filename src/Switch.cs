@@ -48,6 +48,7 @@ public class Switch : MonoBehaviour
         switchBase.localPosition = Vector3.zero;
         switchButton.localPosition = Vector3.zero;
 
+        Destroy(switchParticle);
         switchParticle = Instantiate(Singleton<UIManager>.Instance.targetLocationParticlePrefab);
         switchParticle.transform.parent = this.transform;
         switchParticle.transform.localPosition = Vector3.zero;

@@ -201,7 +201,9 @@ public class UIManager : Singleton<UIManager> {
 
 	public void ShowUnlockCharacter (int characterIndex) {
 		GameObject panelObject = ShowPanel (unlockCharacterPanel);
-		panelObject.GetComponent<UnlockCharacterPanelController> ().characterToUnlockIndex = characterIndex;
+		if (panelObject != null) {
+			panelObject.GetComponent<UnlockCharacterPanelController> ().characterToUnlockIndex = characterIndex;
+		}
 	}
 
 	public void CloseUnlockCharacter () {

@@ -122,7 +122,7 @@ public class PuzzleJobsTests
 
         PlayerPrefs.SetInt(Constants.PrefKeyCurrentNumHints, 0);
         Assert.Contains("panels: SokobanChallengePanel > ShopPanel", GameRun.Do("click OnButtonHint", "show"));
-        PlayerPrefs.SetString(Constants.PrefKeyLastFreeHintDate, Convert.ToString(DateTime.Now.AddMinutes(-5)));
+        PlayerPrefs.SetString(Constants.PrefKeyLastFreeHintDate, Convert.ToString(DateTime.Now.AddMinutes(-5), System.Globalization.CultureInfo.InvariantCulture));
         s = GameRun.Do("click ShopPanelController.OnButtonClose", "wait 1", "show");
         Assert.Contains("HintStatusText: +10 FREE", s);
         s = GameRun.Do("click OnButtonHint", "wait 1", "show");

@@ -22,6 +22,24 @@ public class PuzzleTests
         c.key(D.UP);
         c.key(D.DOWN);
         Assert.Equal(0, c.getMovesLength());
+
+        // After a push the box stays where it went: stepping back is a move of its own, undone alone.
+        c = Play("#@$  #");
+        c.key(D.UP);
+        c.key(D.DOWN);
+        Assert.Equal(2, c.getMovesLength());
+        c.undo();
+        Assert.Equal(new Vec2I(2, 0), Player(c));
+        Assert.Equal(new Vec2I(3, 0), c.getPuzzle().getBoxPositions()[0]);
+    }
+
+    [Fact]
+    public void StatesWithTheSameHashAreNotEqual()
+    {
+        var a = new PuzzleState(new System.Collections.Generic.List<Vec2I> { new Vec2I(0, 0) }, new Vec2I(0, 37));
+        var b = new PuzzleState(new System.Collections.Generic.List<Vec2I> { new Vec2I(0, 1) }, new Vec2I(0, 0));
+        Assert.Equal(a.GetHashCode(), b.GetHashCode());
+        Assert.NotEqual(a, b);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -12,7 +13,7 @@ public class RewardJobsTests
     static GameManager Gm => GameManager.Instance;
 
     // A date as the managers store it, some hours before now (UnbiasedTime is the machine's clock).
-    static string Ago(double hours) => Convert.ToString(DateTime.Now.AddHours(-hours));
+    static string Ago(double hours) => Convert.ToString(DateTime.Now.AddHours(-hours), CultureInfo.InvariantCulture);
 
     static string SavedPrefs => File.ReadAllText(Path.Combine(GameRun.DataPath, "PlayerPrefs.xml"));
 
@@ -86,13 +87,16 @@ public class RewardJobsTests
     [Fact]
     public void FreeGiftComesByHelicopterLandsAndOpensIntoCoins()
     {
+        // Just after a win, while the helicopter that picks the player up still flies.
         GameRun.Start();
+        GameRun.Solve();
         Assert.Contains("FreeGiftButton", GameRun.Do("click GameManager.GameOver2", "wait 2", "show"));
 
         string screen = GameRun.Do("click OnButtonGift", "wait 2", "show");
         Assert.Contains("H", screen.Substring(screen.IndexOf("map FreeGiftMap:") + 16));
 
         screen = GameRun.Do("wait 3", "show");
+        Assert.DoesNotContain("Exception", screen);
         Assert.Contains("panels: GameOver2Panel > FreeGiftPanel", screen);
         Assert.Contains("buttons: OpenGiftButton", screen);
         Assert.Contains("G", screen.Substring(screen.IndexOf("map FreeGiftMap:") + 16));
@@ -118,14 +122,14 @@ public class RewardJobsTests
         Assert.Contains("UseCoinsButtonText: Yes, Use 3 coins", screen);
         Assert.Contains("buttons: UseCoinsButton, WatchAdButton", screen);
 
+        // Coins or an ad: the game goes on.
         screen = GameRun.Do("click OnButtonUseCoinsToContinue", "wait 9", "show");
-        Assert.Contains("coins: 2", screen);
-        Assert.Contains("CountDownText: 8", screen);
+        Assert.Contains("panels: SokobanChallengePanel\n", screen);
         Assert.Equal(2, PlayerPrefs.GetInt(Constants.PrefKeyNumCoins));
 
         screen = GameRun.Do("click GameManager.GameOver1", "wait 2", "click OnButtonWatchAdToContinue", "wait 9", "show");
         Assert.Contains("showed ad \"rewardedVideo\"", screen);
-        Assert.Contains("panels: GameOver1Panel", screen);
+        Assert.Contains("panels: SokobanChallengePanel\n", screen);
 
         screen = GameRun.Do("click GameManager.GameOver1", "wait 12", "show");
         Assert.Contains("panels: GameOver2Panel", screen);
@@ -232,7 +236,7 @@ public class RewardJobsTests
         PlayerPrefs.SetInt(Constants.PrefKeyLastFreeGiftSpanIndex, 4);
         PlayerPrefs.SetString(Constants.PrefKeyLastReceivedFreeGiftDate, Ago(3));
         Assert.False(gifts.IsFreeGiftAvailable());
-        Assert.Equal("2h 60m", gifts.FreeGiftTimeSpanLeft());
+        Assert.Equal("3h 0m", gifts.FreeGiftTimeSpanLeft());   // 2h 59m and seconds
         PlayerPrefs.SetString(Constants.PrefKeyLastReceivedFreeGiftDate, Ago(6.01));
         gifts.RequestFreeGift();
         Assert.True(value % 5 == 0 && value >= 50 && value <= 100, "gift " + value);
@@ -257,7 +261,7 @@ public class RewardJobsTests
         Assert.StartsWith("14m 5", challenges.ChallengeTimeSpanLeft());
         PlayerPrefs.SetInt(Constants.PrefKeyNumFinishedChallenges, 5);
         PlayerPrefs.SetString(Constants.PrefKeyLastFinishedChallengeDate, Ago(1));
-        Assert.Equal("10h 60m", challenges.ChallengeTimeSpanLeft());
+        Assert.Equal("11h 0m", challenges.ChallengeTimeSpanLeft());
 
         Assert.Equal(new[] { 20, 25, 40 }, new[] { 0, 1, 3 }.Select(challenges.GetChallengeRewardValue));
         int extra = challenges.GetChallengeRewardValue(4);
@@ -271,5 +275,25 @@ public class RewardJobsTests
         Assert.False(hints.IsFreeHintAvailable());
         PlayerPrefs.SetString(Constants.PrefKeyLastFreeHintDate, Ago(0.26));
         Assert.True(hints.IsFreeHintAvailable());
+
+        // Dates saved under one language, read under another.
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            challenges.ConsumeChallenge();
+            hints.RequestNewFreeHints();
+            Gm.GetComponent<GiftManager>().ConsumeFreeGift();
+            Gm.GetComponent<DailyRewardManager>().DailyRewardTimeSpanLeft();
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Assert.False(challenges.IsChallengeAvailable());
+            Assert.False(hints.IsFreeHintAvailable());
+            Assert.False(Gm.GetComponent<GiftManager>().IsFreeGiftAvailable());
+            Assert.False(Gm.GetComponent<DailyRewardManager>().IsDailyRewardAvailable());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }
