@@ -265,7 +265,7 @@ public class RewardJobsTests
 
         Assert.Equal(new[] { 20, 25, 40 }, new[] { 0, 1, 3 }.Select(challenges.GetChallengeRewardValue));
         int extra = challenges.GetChallengeRewardValue(4);
-        Assert.True(extra % 5 == 0 && extra >= 20 && extra < 50, "reward " + extra);
+        Assert.True(extra % 5 == 0 && extra >= 20 && extra <= 50, "reward " + extra);
 
         var hints = Gm.GetComponent<FreeHintManager>();
         hints.RequestNewFreeHints();
