@@ -31,9 +31,9 @@ public class ChallengesListPanelController : MonoBehaviour
     public void OnItemChanged(int itemIndex)
     {
         // focus the current item, unfocus the others
-        for (int i = 0; i < scrollSnapContent.transform.childCount; ++i)
+        for (int i = 0; i < scrollSnapContent.childCount; ++i)
         {
-            var child = scrollSnapContent.transform.GetChild(i);
+            var child = scrollSnapContent.GetChild(i);
 
             var listItem = child.GetComponent<ChallengeListItem>();
 

@@ -95,9 +95,9 @@ public class CharacterListItem : MonoBehaviour
     public void SetFocus(bool enable)
     {
         // Set visibility of player name and buttons
-        nameText.gameObject.SetActive(enable ? true : false);
-        selectButton.gameObject.SetActive(enable ? true : false);
-        buyButton.gameObject.SetActive(enable ? true : false);
+        nameText.gameObject.SetActive(enable);
+        selectButton.gameObject.SetActive(enable);
+        buyButton.gameObject.SetActive(enable);
 
         // Set Color of the model: if locked, use grayscale
         if (!isUnlocked)

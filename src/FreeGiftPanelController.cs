@@ -23,14 +23,14 @@ public class FreeGiftPanelController : MonoBehaviour
 
     void OnEnable()
     {
-        EventManager.StartListening("TouchedGiftBox", new UnityEngine.Events.UnityAction(OnTouchedGiftBox));
-        EventManager.StartListening("OpenedGiftBox", new UnityEngine.Events.UnityAction<int>(OnOpenedGiftBox));
+        EventManager.StartListening("TouchedGiftBox", OnTouchedGiftBox);
+        EventManager.StartListening("OpenedGiftBox", OnOpenedGiftBox);
     }
 
     void OnDisable()
     {
-        EventManager.StopListening("TouchedGiftBox", new UnityEngine.Events.UnityAction(OnTouchedGiftBox));
-        EventManager.StopListening("OpenedGiftBox", new UnityEngine.Events.UnityAction<int>(OnOpenedGiftBox));
+        EventManager.StopListening("TouchedGiftBox", OnTouchedGiftBox);
+        EventManager.StopListening("OpenedGiftBox", OnOpenedGiftBox);
     }
 
     private void OnTouchedGiftBox()

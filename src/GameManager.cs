@@ -168,15 +168,11 @@ public class GameManager : Singleton<GameManager>
             GetComponent<TakeScreenshot>().TakeCharacterScreenshot(player.playerName);
             string path = Singleton<GameManager>.Instance.GetComponent<TakeScreenshot>().savedScreenshotPath;
             string text = string.Format("{0} in #pushyboxes!", player.playerName);
-            string url = string.Empty;
-
-            url = "https://play.google.com/store/apps/details?id=com.example.pushyboxes";
+            string url = "https://play.google.com/store/apps/details?id=com.example.pushyboxes";
 
         
             // now call native share
             GetComponent<NativeShare>().Share(text, path, url);
-            
-            return;
         });
     }
 
@@ -189,7 +185,6 @@ public class GameManager : Singleton<GameManager>
             Singleton<UIManager>.Instance.HideAll();
             Singleton<UIManager>.Instance.ShowGameOver1();
             isGameOver = true;
-            return;
         });
     }
 
@@ -213,7 +208,6 @@ public class GameManager : Singleton<GameManager>
             }
             Singleton<Prime31.GCManager>.Instance.ReportScore(score);
             isGameOver = true;
-            return;
         });
     }
 

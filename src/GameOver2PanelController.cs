@@ -53,16 +53,15 @@ public class GameOver2PanelController : MonoBehaviour {
         freeGiftTimeLeftLabel.SetActive(false);
         rateButton.SetActive(false);      
         
-        bool isShowDailyRewardLabel = PlayerPrefs.GetInt(Constants.PrefKeyIsShownDailyRewardTimeLeft, 1) == 1 ? true : false;
-        bool isShowFreeGiftLabel = PlayerPrefs.GetInt(Constants.PrefKeyIsShownFreeGiftTimeLeft, 0) == 1 ? true : false;
+        bool isShowDailyRewardLabel = PlayerPrefs.GetInt(Constants.PrefKeyIsShownDailyRewardTimeLeft, 1) == 1;
+        bool isShowFreeGiftLabel = PlayerPrefs.GetInt(Constants.PrefKeyIsShownFreeGiftTimeLeft, 0) == 1;
         int bestScore = PlayerPrefs.GetInt(Constants.PrefKeyBestScore, 0);
-        bool isNewHighScore = Singleton<GameManager>.Instance.score > bestScore ? true : false;
+        bool isNewHighScore = Singleton<GameManager>.Instance.score > bestScore;
         bool isDailyRewardAvailable = Singleton<GameManager>.Instance.GetComponent<DailyRewardManager>().IsDailyRewardAvailable();
-        bool isWinPrizeAvailable = Singleton<GameManager>.Instance.numCoins >= Singleton<GameManager>.Instance.numCoinsToWinPrize ? true : false;
+        bool isWinPrizeAvailable = Singleton<GameManager>.Instance.numCoins >= Singleton<GameManager>.Instance.numCoinsToWinPrize;
 
         bool isFreeGiftAvailable = Singleton<GameManager>.Instance.GetComponent<GiftManager>().IsFreeGiftAvailable();
-        bool isAdReady = false;
-        isAdReady = Advertisement.IsReady("video");
+        bool isAdReady = Advertisement.IsReady("video");
         bool isRate = Singleton<GameManager>.Instance.allTimeReplayCount > 20 && (isNewHighScore || Singleton<GameManager>.Instance.score > 300);
 
         // anim the buttons
@@ -225,8 +224,7 @@ public class GameOver2PanelController : MonoBehaviour {
     public void OnButtonShare() {
         string polaroidPath = GameManager.Instance.GetComponent<TakeScreenshot>().savedScreenshotPath;
         string sharedText = string.Format("My best score: {0} in #pushyboxes!", Singleton<GameManager>.Instance.score);
-        string contentUrl = string.Empty;
-        contentUrl = "https://play.google.com/store/apps/details?id=com.alvino.pushyboxes";
+        string contentUrl = "https://play.google.com/store/apps/details?id=com.alvino.pushyboxes";
         
         Singleton<GameManager>.Instance.Share(sharedText, polaroidPath, contentUrl, string.Empty);
 

@@ -90,11 +90,8 @@ public class InputController : MonoBehaviour {
 	
 	void CheckKeys()
 	{
-		int x = 0;
-		int y = 0;
-		
-		x = (int)Input.GetAxisRaw ("Horizontal");
-		y = (int)Input.GetAxisRaw("Vertical");
+		int x = (int)Input.GetAxisRaw ("Horizontal");
+		int y = (int)Input.GetAxisRaw("Vertical");
 		
 		if (x != 0)
 			y = 0;

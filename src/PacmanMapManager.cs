@@ -106,8 +106,7 @@ public class PacmanMapManager : MapManager {
     }
 
     public GameObject SpawnCoin(Transform parent, int x, int y) {
-        var obj = SpawnObject(coinPrefab, parent, x, y);
-        return obj;
+        return SpawnObject(coinPrefab, parent, x, y);
     }
 
     public GameObject SpawnTeleport(Transform parent, int x, int y) {

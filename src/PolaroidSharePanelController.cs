@@ -26,9 +26,7 @@ public class PolaroidSharePanelController : MonoBehaviour {
 
         string imagePath = GameManager.Instance.GetComponent<TakeScreenshot>().savedScreenshotPath;
         string text = string.Format("Level {0} in #pushyboxes! {1} Can you beat it?", levelIndex + 1, extraBestMessage);
-        string url = string.Empty;
-
-        url = "https://play.google.com/store/apps/details?id=com.example.pushyboxes";
+        string url = "https://play.google.com/store/apps/details?id=com.example.pushyboxes";
 
         GameManager.Instance.GetComponent<NativeShare>().Share(text, imagePath, url, string.Empty);
         UIManager.Instance.ClosePolaroidShare();

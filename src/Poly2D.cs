@@ -8,7 +8,7 @@ public class Poly2D : Collidable2D {
 	private List<Vec2D> verts;
     private Vec2D centre;
 
-	public Poly2D(List<Vec2D> vertices) : base() {
+	public Poly2D(List<Vec2D> vertices) {
 		this.verts = vertices;
         Vec2D sum = new Vec2D(0.0, 0.0);
         foreach (Vec2D v in this.verts) {
@@ -17,7 +17,7 @@ public class Poly2D : Collidable2D {
         this.centre = sum.multiply(1.0/this.verts.Count);
 	}
 
-    public Poly2D(params Vec2D[] vertices) : base() {
+    public Poly2D(params Vec2D[] vertices) {
         List<Vec2D> list = new List<Vec2D>();
         list.AddRange(vertices);
         this.verts = list;

@@ -14,7 +14,6 @@ public class RatePanelController : MonoBehaviour {
             .SetEase(Ease.OutBack)
             .OnComplete(() => {
                 SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonMoveSound);
-                return;
             });
 
         okButtonText.text = string.Format("OK! +{0} Hints", numRewardedHints);

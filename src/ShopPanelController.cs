@@ -40,7 +40,7 @@ public class ShopPanelController : MonoBehaviour {
             buyHintsPriceText.text = "N/A";
         }
 
-        if (GameManager.Instance.IsRewardedAdAvailable() == false) {
+        if (!GameManager.Instance.IsRewardedAdAvailable()) {
             watchAdButton.interactable = false;
             watchAdButton.GetComponent<RawImage>().color = Color.gray;
 

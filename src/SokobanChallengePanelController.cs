@@ -163,7 +163,7 @@ public class SokobanChallengePanelController : MonoBehaviour {
         numMovesText.text = string.Format("{0}", movesLength);
 
         // remove hand
-        if (handImage.activeSelf == true) {
+        if (handImage.activeSelf) {
             actionsSequence.Kill();
             handImage.SetActive(false);
         }
@@ -197,8 +197,8 @@ public class SokobanChallengePanelController : MonoBehaviour {
     public void OnButtonContinue() {
         // Before showing LoadingPanel show rate first.
         int levelIndex = GameManager.Instance.playingLevelIndex;
-        bool isRated = (PlayerPrefs.GetInt(Constants.PrefKeyIsRatedGame, 0) == 0) ? false : true;
-        if (levelIndex >= 5 && isRated == false) {
+        bool isRated = PlayerPrefs.GetInt(Constants.PrefKeyIsRatedGame, 0) != 0;
+        if (levelIndex >= 5 && !isRated) {
             UIManager.Instance.ShowRate();
         } else {
             UIManager.Instance.ShowLoading();
@@ -223,7 +223,7 @@ public class SokobanChallengePanelController : MonoBehaviour {
     void OnArrivedPickingUp() {
         // delete screenshots directory
         string path = string.Format("{0}/Screenshots", Application.persistentDataPath);
-        if (Directory.Exists(path) == true) {
+        if (Directory.Exists(path)) {
             Directory.Delete(path, true);
         }
         GameManager.Instance.GetComponent<TakeScreenshot>().TakeShareScreenshot();
@@ -250,7 +250,7 @@ public class SokobanChallengePanelController : MonoBehaviour {
             });
 
         // polaroid
-        if (File.Exists(GameManager.Instance.GetComponent<TakeScreenshot>().savedScreenshotPath) == true) {
+        if (File.Exists(GameManager.Instance.GetComponent<TakeScreenshot>().savedScreenshotPath)) {
             Texture2D tex = MiscUtil.LoadPNG(GameManager.Instance.GetComponent<TakeScreenshot>().savedScreenshotPath);
             polaroidImage.texture = tex;
 
@@ -278,7 +278,7 @@ public class SokobanChallengePanelController : MonoBehaviour {
     }
 
     public void OnButtonWonShare() {
-        if (File.Exists(GameManager.Instance.GetComponent<TakeScreenshot>().savedScreenshotPath) == true) {
+        if (File.Exists(GameManager.Instance.GetComponent<TakeScreenshot>().savedScreenshotPath)) {
             UIManager.Instance.ShowPolaroidShare();
 
             SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonClickSound);
@@ -308,7 +308,7 @@ public class SokobanChallengePanelController : MonoBehaviour {
     public void OnButtonShare() {
         // delete screenshots directory
         string path = string.Format("{0}/Screenshots", Application.persistentDataPath);
-        if (Directory.Exists(path) == true) {
+        if (Directory.Exists(path)) {
             Directory.Delete(path, true);
         }
         GameManager.Instance.GetComponent<TakeScreenshot>().TakeShareScreenshot();
@@ -316,7 +316,7 @@ public class SokobanChallengePanelController : MonoBehaviour {
         Sequence sequence = DOTween.Sequence();
         sequence.AppendInterval(0.5f);
         sequence.AppendCallback(() => {
-            if (File.Exists(GameManager.Instance.GetComponent<TakeScreenshot>().savedScreenshotPath) == true) {
+            if (File.Exists(GameManager.Instance.GetComponent<TakeScreenshot>().savedScreenshotPath)) {
                 UIManager.Instance.ShowPolaroidShare();
 
                 SoundManager.Instance.PlaySfx(SoundManager.Instance.buttonClickSound);
@@ -331,7 +331,7 @@ public class SokobanChallengePanelController : MonoBehaviour {
     }
 
     public void OnButtonHint() {
-        if (GameManager.Instance.isShowingHint == true) {
+        if (GameManager.Instance.isShowingHint) {
             GameManager.Instance.GetComponent<SokobanMapManager>().HideHint();
         } else {
             // premium
@@ -350,7 +350,7 @@ public class SokobanChallengePanelController : MonoBehaviour {
                     this.UpdateTimerText();
                 } else {    // remained num of hints == 0
                     bool isAvailable = GameManager.Instance.GetComponent<FreeHintManager>().IsFreeHintAvailable();
-                    if (isAvailable == true) {
+                    if (isAvailable) {
                         GameManager.Instance.GetComponent<SokobanMapManager>().ShowHint();
 
                         // currentNumOfHints is zero here, so add num - 1
@@ -371,7 +371,7 @@ public class SokobanChallengePanelController : MonoBehaviour {
     void UpdateTimerText() {
         int currentNumOfHints = PlayerPrefs.GetInt(Constants.PrefKeyCurrentNumHints, GameManager.Instance.numRewardedHintsByDefault);
         if (currentNumOfHints > 0) {
-            if (GameManager.Instance.isShowingHint == true) {
+            if (GameManager.Instance.isShowingHint) {
                 hintStatusTag.GetComponent<BlinkingButton>().StartBlinking();
             } else {
                 hintStatusTag.GetComponent<BlinkingButton>().StopBlinking();
@@ -380,7 +380,7 @@ public class SokobanChallengePanelController : MonoBehaviour {
             hintStatusTag.GetComponentInChildren<Text>().text = string.Format("{0}", currentNumOfHints);
         } else {
             bool isAvailable = GameManager.Instance.GetComponent<FreeHintManager>().IsFreeHintAvailable();
-            if (isAvailable == true) {
+            if (isAvailable) {
                 hintStatusTag.GetComponent<BlinkingButton>().StartBlinking();
                 hintStatusTag.GetComponentInChildren<Text>().text = string.Format("+{0} FREE", GameManager.Instance.numRewardedHintsByWaiting);
             } else {

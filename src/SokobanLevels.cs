@@ -25,8 +25,7 @@ public class SokobanLevels {
         if (Contain(levelToAdd)) {
             return false;
         }
-        Level[] newLeveLevels = MiscUtil.AddItemToArray(levels, levelToAdd);
-        levels = newLeveLevels;
+        levels = MiscUtil.AddItemToArray(levels, levelToAdd);
         return true;
 	}
 
@@ -41,8 +40,7 @@ public class SokobanLevels {
             string levelLines = string.Join("\n", levels[i].lines);
             string levelToRemoveLines = string.Join("\n", levelToRemove.lines);
             if (levelToRemoveLines.CompareTo(levelLines) == 0) {
-                Level[] newLeveLevels = MiscUtil.RemoveItemFromArrayAt(levels, i);
-                levels = newLeveLevels;
+                levels = MiscUtil.RemoveItemFromArrayAt(levels, i);
                 return true;
             }
         }

@@ -330,7 +330,7 @@ public class SokobanMapManager : MapManager
         string persitFilePath = Path.Combine(Application.persistentDataPath, playedLevelsPath);
         MiscUtil.SaveXMLToPath<SokobanLevels>(persitFilePath, levels);
 
-        bool isFinishedAllLevels = (curLevelIndex == levels.levels.Length - 1) ? true : false;
+        bool isFinishedAllLevels = curLevelIndex == levels.levels.Length - 1;
         if (isFinishedAllLevels)
         {
             // generate new set of levels
@@ -341,7 +341,7 @@ public class SokobanMapManager : MapManager
         else
         {
             // increase playingLevelIdex
-            Singleton<GameManager>.Instance.playingLevelIndex = ++Singleton<GameManager>.Instance.playingLevelIndex;
+            ++Singleton<GameManager>.Instance.playingLevelIndex;
         }
 
         GameObject pickupPrefabInstance = Instantiate(pickupPlane);

@@ -82,7 +82,7 @@ public class UIManager : Singleton<UIManager> {
 			return null;
 		}
 
-		GameObject panelObject = (GameObject) Instantiate (panelPrefab);
+		GameObject panelObject = Instantiate (panelPrefab);
 		panelObject.name = panelPrefab.name;
         panelObject.SetActive (true);
 		panelObject.transform.SetParent (uiCanvas.transform, false);

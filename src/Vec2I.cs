@@ -129,7 +129,7 @@ public class Vec2I : System.IComparable<Vec2I>
     {
         int dx = x - other.x;
         int dy = y - other.y;
-        return Mathf.Sqrt((float)(dx * dx + dy * dy));
+        return Mathf.Sqrt(dx * dx + dy * dy);
     }
 
     public Vec2D toVec2D()
