@@ -12,13 +12,13 @@ public class BackgroundController : MonoBehaviour
     {
         ClearOldBkg();
 
-        Color[] BackgroundColorSprings = new Color[]
+        Color[] backgroundColors = new Color[]
         {
         SkyColors.SkyColorBlue2,
         SkyColors.SkyColorPurple,
         };
 
-        Color bkgColor = BackgroundColorSprings[Random.Range(0, BackgroundColorSprings.Length)];
+        Color bkgColor = backgroundColors[Random.Range(0, backgroundColors.Length)];
         GetComponent<Camera>().backgroundColor = bkgColor;
     }
 
@@ -26,7 +26,7 @@ public class BackgroundController : MonoBehaviour
     {
         ClearOldBkg();
 
-        Color[] BackgroundColorSprings = new Color[]
+        Color[] backgroundColors = new Color[]
         {
         SkyColors.SkyColorBlue,
         SkyColors.SkyColorPurple,
@@ -34,7 +34,7 @@ public class BackgroundController : MonoBehaviour
         SkyColors.SkyColorLightBlue
         };
 
-        Color bkgColor = BackgroundColorSprings[Random.Range(0, BackgroundColorSprings.Length)];
+        Color bkgColor = backgroundColors[Random.Range(0, backgroundColors.Length)];
         GetComponent<Camera>().backgroundColor = bkgColor;
     }
 
@@ -42,14 +42,14 @@ public class BackgroundController : MonoBehaviour
     {
         ClearOldBkg();
 
-        Color[] BackgroundColorSprings = new Color[]
+        Color[] backgroundColors = new Color[]
         {
         SkyColors.SkyColorBlue,      
         SkyColors.SkyColorBlue2,
         SkyColors.SkyColorPurple
         };
 
-        Color bkgColor = BackgroundColorSprings[Random.Range(0, BackgroundColorSprings.Length)];
+        Color bkgColor = backgroundColors[Random.Range(0, backgroundColors.Length)];
         GetComponent<Camera>().backgroundColor = bkgColor;
     }
 

@@ -31,19 +31,19 @@ public class Bird : MonoBehaviour {
         var mapWidth   = mapInfo.rows * cellLength;
         var mapDepth   = mapInfo.cols * cellLength;
         var leewayLength = 20f;
-        var randomCoord = new Rect{
+        var flyArea = new Rect{
             x = -leewayLength,
             y = -leewayLength,
             width = mapWidth + leewayLength * 2,
             height = mapDepth + leewayLength * 2
         };
 
-        bool flyHorizontal = Random.value > 0.5f ? true : false;
+        bool flyHorizontal = Random.value > 0.5f;
         if (flyHorizontal) {
-            Vector3 left = new Vector3(randomCoord.x, flyHeight, Random.Range(randomCoord.y, randomCoord.y + randomCoord.height));
-            Vector3 right = new Vector3(randomCoord.x + randomCoord.width, flyHeight, randomCoord.y + randomCoord.y + randomCoord.height - Random.Range(randomCoord.y, randomCoord.y + randomCoord.height));
+            Vector3 left = new Vector3(flyArea.x, flyHeight, Random.Range(flyArea.y, flyArea.y + flyArea.height));
+            Vector3 right = new Vector3(flyArea.x + flyArea.width, flyHeight, flyArea.y + flyArea.y + flyArea.height - Random.Range(flyArea.y, flyArea.y + flyArea.height));
 
-            bool fromLeft = Random.value > 0.5f ? true : false;
+            bool fromLeft = Random.value > 0.5f;
             if (fromLeft) {
                 from = left;
                 to = right;
@@ -52,10 +52,10 @@ public class Bird : MonoBehaviour {
                 to = left;
             }
         } else {
-            Vector3 down = new Vector3(Random.Range(randomCoord.x, randomCoord.x + randomCoord.width), flyHeight, randomCoord.y);
-            Vector3 up =   new Vector3(randomCoord.x + randomCoord.x + randomCoord.width - Random.Range(randomCoord.x, randomCoord.x + randomCoord.width), flyHeight, randomCoord.y + randomCoord.height);
+            Vector3 down = new Vector3(Random.Range(flyArea.x, flyArea.x + flyArea.width), flyHeight, flyArea.y);
+            Vector3 up =   new Vector3(flyArea.x + flyArea.x + flyArea.width - Random.Range(flyArea.x, flyArea.x + flyArea.width), flyHeight, flyArea.y + flyArea.height);
 
-            bool fromBottom = Random.value > 0.5f ? true : false;
+            bool fromBottom = Random.value > 0.5f;
             if (fromBottom) {
                 from = down;
                 to = up;

@@ -76,28 +76,28 @@ public class ChallengeListItem : MonoBehaviour {
 
         for (int x = 0; x < level.lines.Length; ++x)
         {
-            bool ableToSpawnWall = true;
+            bool beforeFirstWall = true;
             for (int y = 0; y < level.lines[x].Length; ++y)
             {
                 if (level.lines[x][y] == '#')
                 {
                     // start spawning "wall" prefabs
-                    ableToSpawnWall = false;
+                    beforeFirstWall = false;
                 }
-                else if (level.lines[x][y] == ' ' && !ableToSpawnWall)
+                else if (level.lines[x][y] == ' ' && !beforeFirstWall)
                 {
                     // spawn only if another wall follows on the same line
-                    bool isEnclosed = true;
+                    bool noWallFollows = true;
                     for (int i = y; i < level.lines[x].Length; ++i)
                     {
                         if (level.lines[x][i] == '#')
                         {
-                            isEnclosed = false;
+                            noWallFollows = false;
                             break;
                         }
                     }
 
-                    if (!isEnclosed)
+                    if (!noWallFollows)
                     {
                         SpawnMapObject(wallPrefabs[themeIndex], x, y, xOffset, yOffset);
                     }

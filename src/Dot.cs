@@ -13,7 +13,7 @@ public class Dot : MonoBehaviour {
         }
     }
 
-    private void JumpAndEstroy () {
+    private void JumpAndDestroy () {
         var seq = DOTween.Sequence();
         var randomDirection = transform.position + new Vector3(
             UnityEngine.Random.Range(-4f, 4f),

@@ -12,8 +12,8 @@ public class GiftManager : MonoBehaviour {
     public bool IsFreeGiftAvailable() {
         DateTime lastFreeGiftDate = LastReceivedFreeGiftDate();
         DateTime now = UnbiasedTime.Instance.Now();
-        double elapsedMinutes = now.Subtract(lastFreeGiftDate).TotalSeconds;
-        if (elapsedMinutes >= 60 * MinutesRequiredForNextFreeGift()) {
+        double elapsedSeconds = now.Subtract(lastFreeGiftDate).TotalSeconds;
+        if (elapsedSeconds >= 60 * MinutesRequiredForNextFreeGift()) {
             Debug.Log("New Free Gift Available!");
             return true;
         } else {

@@ -34,23 +34,23 @@ public class PlayingPuzzle : IPuzzle, IPuzzleMap {
         boxPositions = new List<Vec2I>();
 
         for (int y = 0; y < lines.Length; y++) {
-            bool inside = true;
+            bool beforeFirstWall = true;
             for (int x = 0; x < lines[y].Length; x++) {
                 if (lines[y][x] == '#') {
                     tiles[x, y] = Tile.WALL;
-                    inside = false;
+                    beforeFirstWall = false;
                 } else if (lines[y][x] == ' ') {
-                    if (!inside) {
+                    if (!beforeFirstWall) {
                         //look forward
-                        bool lookItems = true;
+                        bool noWallFollows = true;
                         for (int z = x; z < lines[y].Length; z++) {
                             if (lines[y][z] == '#') {
-                                lookItems = false;
+                                noWallFollows = false;
                                 break;
                             }
                         }
 
-                        if (!lookItems) {
+                        if (!noWallFollows) {
                             tiles[x, y] = Tile.FLOOR;
                         }
                     }

@@ -10,18 +10,18 @@ public class PuzzleLoader {
 	public PuzzleLoader() { }
 
     public static SokobanLevels GetFinishedLevelsCollection() {
-        string filePath = "played_levels.xml";
-        string file = Path.Combine(Application.persistentDataPath, filePath);
+        string fileName = "played_levels.xml";
+        string filePath = Path.Combine(Application.persistentDataPath, fileName);
         SokobanLevels playedLevels = null;
-        if (File.Exists(file)) {
-            playedLevels = MiscUtil.LoadXMLFromPath<SokobanLevels>(file);
+        if (File.Exists(filePath)) {
+            playedLevels = MiscUtil.LoadXMLFromPath<SokobanLevels>(filePath);
         } else {
             SokobanLevels allCollections = PuzzleLoader.GetAllLevelsCollection();
             SokobanLevels.Level lvlOne = allCollections.levels[0];
             
             playedLevels = new SokobanLevels();
             playedLevels.Add(lvlOne);
-            MiscUtil.SaveXMLToPath(file, playedLevels);
+            MiscUtil.SaveXMLToPath(filePath, playedLevels);
         }
 
         return playedLevels;
@@ -48,16 +48,16 @@ public class PuzzleLoader {
     }
 
     public static void LoadNextSokobanLevel() {
-        string filePath = "played_levels.xml";
-        string file = Path.Combine(Application.persistentDataPath, filePath);
+        string fileName = "played_levels.xml";
+        string filePath = Path.Combine(Application.persistentDataPath, fileName);
         
         SokobanLevels playedLevels = PuzzleLoader.GetFinishedLevelsCollection();
         SokobanLevels allCollections = PuzzleLoader.GetAllLevelsCollection();
         allCollections.RemoveCollection(playedLevels);
         if (allCollections.levels.Length > 0) {
-            SokobanLevels.Level lvlOne = allCollections.levels[0];
-            playedLevels.Add(lvlOne);
-            MiscUtil.SaveXMLToPath(file, playedLevels);
+            SokobanLevels.Level nextLevel = allCollections.levels[0];
+            playedLevels.Add(nextLevel);
+            MiscUtil.SaveXMLToPath(filePath, playedLevels);
         }
     }
 }

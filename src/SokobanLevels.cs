@@ -10,11 +10,11 @@ public class SokobanLevels {
 
 	public bool Contain(Level levelToCheck) {
 		for (int i = 0;i < this.levels.Length;i++) {
-			string levelToCheckLines = string.Join("\n", this.levels[i].lines);
-            string newCollectionLines = string.Join("\n", levelToCheck.lines);
+			string levelLines = string.Join("\n", this.levels[i].lines);
+            string levelToCheckLines = string.Join("\n", levelToCheck.lines);
 			if (levelToCheck.Width == this.levels[i].Width &&
                levelToCheck.Height == this.levels[i].Height &&
-               newCollectionLines.CompareTo(levelToCheckLines) == 0) {
+               levelToCheckLines.CompareTo(levelLines) == 0) {
 				return true;
 			}
 		}

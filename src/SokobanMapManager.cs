@@ -230,9 +230,9 @@ public class SokobanMapManager : MapManager
         // boxes
         foreach (Vec2I pos in puzzle.getBoxStartPositions())
         {
-            GameObject temp = SpawnObject(woodBoxPrefab, mapHolder, pos.x, pos.y);
-            temp.transform.localRotation = Quaternion.Euler(0, Mathf.RoundToInt(Random.value) * 90, 0);
-            boxes.Add(temp);
+            GameObject box = SpawnObject(woodBoxPrefab, mapHolder, pos.x, pos.y);
+            box.transform.localRotation = Quaternion.Euler(0, Mathf.RoundToInt(Random.value) * 90, 0);
+            boxes.Add(box);
         }
     }
 
@@ -404,9 +404,9 @@ public class SokobanMapManager : MapManager
         //boxes
         for (int boxIdx = 0, len = boxes.Count; boxIdx < len; boxIdx++)
         {
-            Vector3 startPos = new Vector3(puzzle.getBoxPositions()[boxIdx].x * cellSize, 
+            Vector3 boxPos = new Vector3(puzzle.getBoxPositions()[boxIdx].x * cellSize, 
                 0, puzzle.getBoxPositions()[boxIdx].y * cellSize);
-            boxes[boxIdx].transform.localPosition = startPos;
+            boxes[boxIdx].transform.localPosition = boxPos;
         }
 
         // player
