@@ -126,7 +126,7 @@ public class ChallengeListItem : MonoBehaviour {
         go.layer = 5; // HUD layer
         go.transform.SetParent(this.mapPreviewContainer);
         go.transform.localPosition = new Vector3(x * mapCellSize + xOffset, 0, y * mapCellSize + yOffset);
-        go.transform.localScale = new Vector3(1, 1, 1);
+        go.transform.localScale = Vector3.one;
         go.transform.localRotation = Quaternion.identity;
     }
 

@@ -74,10 +74,10 @@ public class ChallengesListPanelController : MonoBehaviour
         for (int i = 0; i < totalNum; ++i)
         {
             var listItemObj = Instantiate(sampleListItem);
-            listItemObj.transform.SetParent(scrollSnapContent.transform);
+            listItemObj.transform.SetParent(scrollSnapContent);
 
             var listItem = listItemObj.GetComponent<ChallengeListItem>();
-            listItem.transform.localScale = new Vector3(1, 1, 1);
+            listItem.transform.localScale = Vector3.one;
 
             listItem.idText.text = string.Format("# {0}/{1}", i + 1, totalNumChallenges);
             listItem.levelIndex = i;

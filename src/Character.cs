@@ -144,11 +144,11 @@ public class Character : MonoBehaviour {
 
         var hitObj = GameObject.Instantiate(UIManager.Instance.hitParticlePrefab);
         hitObj.transform.parent = transform;
-        hitObj.transform.localPosition = new Vector3 (0, 0, 0);
+        hitObj.transform.localPosition = Vector3.zero;
     }
 
     public bool IsDead () {
-        return state == State.DEAD ? true : false;
+        return state == State.DEAD;
     }
 
     protected IEnumerator KickedUp() {

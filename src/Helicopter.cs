@@ -94,14 +94,14 @@ public class Helicopter : Plane
         cargo = newCargo;
         cargo.transform.SetParent(this.transform);
         cargo.transform.localRotation = Quaternion.identity;
-        cargo.transform.localPosition = Vector3.zero + new Vector3(0, -cableLength, 0);
+        cargo.transform.localPosition = new Vector3(0, -cableLength, 0);
         cargo.GetComponent<Rigidbody>().useGravity = false;
     }
 
     private void MakeCableToHangCargo()
     {
         Material cableMaterial = new Material(Shader.Find("Diffuse"));
-        cableMaterial.color = new Color(1f, 1f, 1f, 1f);
+        cableMaterial.color = Color.white;
 
         GameObject cable = GameObject.CreatePrimitive(PrimitiveType.Cube);
         Destroy(cable.GetComponent<Collider>());

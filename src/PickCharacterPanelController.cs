@@ -87,12 +87,12 @@ public class PickCharacterPanelController : MonoBehaviour {
         for (int i = 0; i < numItems; i++) {
             GameObject playerPref = Singleton<GameManager>.Instance.playerPrefabs[i];
            
-            GameObject item = Instantiate(sampleCharacterListItem) as GameObject;
+            GameObject item = Instantiate(sampleCharacterListItem);
             
             item.transform.SetParent(scrollSnapContent);
 
             CharacterListItem characterListItem = item.GetComponent<CharacterListItem>();
-            characterListItem.transform.localScale = new Vector3(1, 1, 1);
+            characterListItem.transform.localScale = Vector3.one;
 
             characterListItem.nameText.text = playerPref.GetComponent<Player>().playerName;
             characterListItem.isUnlocked = PlayerPrefs.GetInt(playerPref.GetComponent<Player>().playerId, playerPref.GetComponent<Player>().defaultUnlocked ? 1 : 0) == 1 ? true : false;

@@ -73,7 +73,7 @@ public class Player : Character
         if (powerUpCoroutine != null)
         {
             StopCoroutine(powerUpCoroutine);
-            transform.localScale = new Vector3(1f, 1f, 1f);
+            transform.localScale = Vector3.one;
             speed = NormalSpeed;
             isPoweredUp = false;
             GetComponent<Blink>().StopBlinking();
@@ -87,7 +87,7 @@ public class Player : Character
         transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
         GetComponent<Blink>().StartBlinking();
         yield return new WaitForSeconds(duration);
-        transform.localScale = new Vector3(1f, 1f, 1f);
+        transform.localScale = Vector3.one;
         speed = NormalSpeed;
         isPoweredUp = false;
         GetComponent<Blink>().StopBlinking();

@@ -58,7 +58,7 @@ public class Pokeball : MonoBehaviour
             GameObject slashBar = Instantiate(Singleton<UIManager>.Instance.slashParticlePrefab);
             slashBar.transform.parent = this.transform;
             slashBar.transform.localPosition = new Vector3(0f, 100f, 0f);
-            slashBar.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
+            slashBar.transform.localRotation = Quaternion.identity;
             Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.powerUpSound);
         });
         sequence.Join(pokeballModel.DOPunchRotation(new Vector3(10f, -20f, -10f), 0.5f));

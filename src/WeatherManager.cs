@@ -16,7 +16,7 @@ public class WeatherManager : Singleton<WeatherManager> {
         if (randomChance < chanceOfRain) {
             var rainObj = Instantiate(rainParticlePrefab);
             rainObj.transform.SetParent(UIManager.Instance.weatherCanvas.transform);
-            rainObj.transform.localScale = new Vector3(1, 1, 1);
+            rainObj.transform.localScale = Vector3.one;
             rainObj.transform.localPosition = rainParticlePrefab.transform.position;
             rainObj.name = rainParticlePrefab.name;
             return true;
@@ -34,7 +34,7 @@ public class WeatherManager : Singleton<WeatherManager> {
         if (randomChance < chanceOfSnow) {
             var snowObj = Instantiate(snowParticlePrefab);
             snowObj.transform.SetParent(UIManager.Instance.weatherCanvas.transform);
-            snowObj.transform.localScale = new Vector3(1, 1, 1);
+            snowObj.transform.localScale = Vector3.one;
             snowObj.transform.localPosition = snowParticlePrefab.transform.position;
             snowObj.name = snowParticlePrefab.name;
             return true;
