@@ -68,10 +68,10 @@ public class ChallengesListPanelController : MonoBehaviour
             totalNumChallenges = PuzzleLoader.GetAllLevelsCollection().levels.Length;
         }
 
-        // total num of challenges
-        var totalNum = collection.levels.Length;
+        // num of played levels
+        var numPlayedLevels = collection.levels.Length;
 
-        for (int i = 0; i < totalNum; ++i)
+        for (int i = 0; i < numPlayedLevels; ++i)
         {
             var listItemObj = Instantiate(sampleListItem);
             listItemObj.transform.SetParent(scrollSnapContent);

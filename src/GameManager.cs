@@ -77,13 +77,13 @@ public class GameManager : Singleton<GameManager>
     public GameObject GetPlayerPrefab()
     {
         int usedCharIndex = PlayerPrefs.GetInt(Constants.PrefKeyCharacterIndex, 0);
-        var availableCaps = new List<GameObject>();
+        var unlockedPlayerPrefabs = new List<GameObject>();
         for(int i = 1; i < playerPrefabs.Length; i++)
         {
             bool isUnlocked = PlayerPrefs.GetInt(playerPrefabs[i].GetComponent<Player>().playerId, playerPrefabs[i].GetComponent<Player>().defaultUnlocked ? 1 : 0) == 1 ? true : false;
             if(isUnlocked == true)
             {
-                availableCaps.Add(playerPrefabs[i]);
+                unlockedPlayerPrefabs.Add(playerPrefabs[i]);
             }
         }
         if(usedCharIndex < 0 || usedCharIndex >= playerPrefabs.Length)
@@ -92,8 +92,8 @@ public class GameManager : Singleton<GameManager>
         }
         if(usedCharIndex == 0)
         {
-            int rndFromAvailableUnlockedCaps = UnityEngine.Random.Range(0, availableCaps.Count);
-            return availableCaps[rndFromAvailableUnlockedCaps];
+            int randomIndex = UnityEngine.Random.Range(0, unlockedPlayerPrefabs.Count);
+            return unlockedPlayerPrefabs[randomIndex];
         }
         else
         {

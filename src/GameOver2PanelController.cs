@@ -53,8 +53,8 @@ public class GameOver2PanelController : MonoBehaviour {
         freeGiftTimeLeftLabel.SetActive(false);
         rateButton.SetActive(false);      
         
-        bool isShowDailyRewardLabel = PlayerPrefs.GetInt(Constants.PrefKeyIsShownDailyRewardTimeLeft, 1) == 1;
-        bool isShowFreeGiftLabel = PlayerPrefs.GetInt(Constants.PrefKeyIsShownFreeGiftTimeLeft, 0) == 1;
+        bool isShownDailyRewardLabel = PlayerPrefs.GetInt(Constants.PrefKeyIsShownDailyRewardTimeLeft, 1) == 1;
+        bool isShownFreeGiftLabel = PlayerPrefs.GetInt(Constants.PrefKeyIsShownFreeGiftTimeLeft, 0) == 1;
         int bestScore = PlayerPrefs.GetInt(Constants.PrefKeyBestScore, 0);
         bool isNewHighScore = Singleton<GameManager>.Instance.score > bestScore;
         bool isDailyRewardAvailable = Singleton<GameManager>.Instance.GetComponent<DailyRewardManager>().IsDailyRewardAvailable();
@@ -99,7 +99,7 @@ public class GameOver2PanelController : MonoBehaviour {
                     Singleton<SoundManager>.Instance.PlaySfx(Singleton<SoundManager>.Instance.popSound);
                 });
             } else {
-                if (!isShowDailyRewardLabel) {
+                if (!isShownDailyRewardLabel) {
                     dailyRewardTimeLeftLabel.SetActive(true);
                     string dailyRewardTimeSpanLeft = Singleton<GameManager>.Instance.GetComponent<DailyRewardManager>().DailyRewardTimeSpanLeft();
                     dailyRewardTimeLeftLabel.GetComponentInChildren<Text>().text = string.Format("Next Daily Reward in {0}", dailyRewardTimeSpanLeft);
@@ -143,7 +143,7 @@ public class GameOver2PanelController : MonoBehaviour {
                 PlayerPrefs.Save();
             } else {
                 // if the label hasn't shown, always show it
-                if (!isShowFreeGiftLabel)
+                if (!isShownFreeGiftLabel)
                 {
                     freeGiftTimeLeftLabel.SetActive(true);
                     string freeGiftTimeSpanLeft = Singleton<GameManager>.Instance.GetComponent<GiftManager>().FreeGiftTimeSpanLeft();
